@@ -70,13 +70,13 @@ public class MainMenuScript : MonoBehaviour
 			Debug.Log("Save found");
 		}
 
-		// GetInt returns 0 for a missing key, so the else branch that writes 1 runs only for other
-		// stored values.
+		// A missing key reads as -1 here, so a new player gets the else branch that turns the
+		// tutorial on and writes 1.
 		if(PlayerPrefs.GetInt("showTutorial") == 1)
 		{
 			OptionsScript.showTutorial = true;
 		}
-		else if(PlayerPrefs.GetInt("showTutorial") == 0)
+		else if(PlayerPrefs.GetInt("showTutorial", -1) == 0)
 		{
 			OptionsScript.showTutorial = false;
 		}
@@ -105,9 +105,7 @@ public class MainMenuScript : MonoBehaviour
 		{
 			if(iCows.Length > 0)
 			{
-				// Both loops stop one before the end, so the last cow found is never switched on
-				// or off.
-				for(int i = 0; i < iCows.Length - 1; i++)
+				for(int i = 0; i < iCows.Length; i++)
 				{
 					iCows[i].SetActive(true);
 				}
@@ -121,7 +119,7 @@ public class MainMenuScript : MonoBehaviour
 		{
 			if(iCows.Length > 0)
 			{
-				for(int i = 0; i < iCows.Length -1; i++)
+				for(int i = 0; i < iCows.Length; i++)
 				{
 					iCows[i].SetActive(false);
 				}

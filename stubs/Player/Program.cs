@@ -130,6 +130,7 @@ public static class Program
 		{
 			Renderer r = go.GetComponent<Renderer>();
 			string texture = r == null ? "" : (r.enabled ? "" : " hidden") + (r.sharedMaterial.mainTexture != null ? " texture " + r.sharedMaterial.mainTexture.name : "");
+			foreach (Behaviour b in go.GetComponents<Behaviour>()) if (!b.enabled) texture += " off " + b.GetType().Name;
 			Console.WriteLine("object " + go.name + " tag " + go.tag + " at " + go.transform.position + " scale " + go.transform.localScale + texture);
 		}
 		foreach (string gizmo in Gizmos.lines) Console.WriteLine("gizmo " + gizmo);

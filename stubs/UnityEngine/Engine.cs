@@ -132,7 +132,9 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null && mb.enabled && mb.started && !mb.destroyed && go.activeInHierarchy) Call(mb, message, null);
+					if (mb == null || !mb.enabled || !mb.started || mb.destroyed || !go.activeInHierarchy) continue;
+					if (message == "OnGUI") GUI.BeginCall();
+					Call(mb, message, null);
 				}
 			}
 		}

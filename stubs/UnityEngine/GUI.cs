@@ -71,7 +71,13 @@ namespace UnityEngine
 
 		// The calls of the last frame, for the player's "show".
 		public static List<Call> calls = new List<Call>();
-		public static GUISkin skin;
+		private static GUISkin m_Skin, builtIn;
+		// Unset, it is the built-in skin, as in Unity.
+		public static GUISkin skin
+		{
+			get { return m_Skin ?? (builtIn ?? (builtIn = new GUISkin())); }
+			set { m_Skin = value; }
+		}
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static int depth;
 		private static readonly Stack<Vector2> offsets = new Stack<Vector2>();
@@ -82,7 +88,14 @@ namespace UnityEngine
 			calls = new List<Call>();
 			offsets.Clear();
 			used = false;
+		}
+
+		// Each OnGUI starts with the built-in skin and no matrix.
+		internal static void BeginCall()
+		{
+			m_Skin = null;
 			matrix = Matrix4x4.identity;
+			offsets.Clear();
 		}
 
 		private static Vector2 Offset() { return offsets.Count > 0 ? offsets.Peek() : Vector2.zero; }
@@ -142,7 +155,7 @@ namespace UnityEngine
 		public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend, float aspect) { Record("Texture", r, null, null, t); }
 		public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect coords)
 		{
-			Record("Texture", r, null, null, t);
+			Record("Texture", r, string.Format("coords {0:0.##},{1:0.##} {2:0.##}x{3:0.##}", coords.x, coords.y, coords.width, coords.height), null, t);
 		}
 
 		// A click on the slider sets the value under it.
