@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+// Game over, continue (scene 24), highscore (scene 25) and the rank, with the highscore server
+// stand-in on a loopback port as the player's proxy.
+public sealed class Server : IDisposable
+{
+	public readonly string Proxy;
+	private readonly Process process;
+
+	public Server()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		string here = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar), root = here;
+		while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
+		string dll = Path.Combine(root, "stubs", "HighscoreServer", "bin", Path.GetFileName(Path.GetDirectoryName(here)), "net10.0", "HighscoreServer.dll");
+		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port) { RedirectStandardOutput = true });
+		process.BeginOutputReadLine();
+		Proxy = "http://127.0.0.1:" + port;
+		for (int i = 0; ; i++)
+		{
+			try { using (new TcpClient("127.0.0.1", port)) return; }
+			catch (SocketException) when (i < 100) { System.Threading.Thread.Sleep(100); }
+		}
+	}
+
+	public void Dispose() { process.Kill(); process.WaitForExit(); process.Dispose(); }
+}
+
+public class HighscoreTests
+{
+	private const string Accept = "click 639 501", Decline = "click 383 501";
+	private const string NameBox = "touch 500 300", Save = "click 664 482", No = "click 360 482", Home = "click 512 716";
+
+	[Fact]
+	public void ContinueCountsDownThenAcceptsOrGoesToTheHighscore()
+	{
+		using (Player p = new Player())
+		{
+			File.WriteAllText(p.Prefs, "score\t900\nlife\t0\nlevel\t3\nsurvivalBonus\t40\n");
+			string output = p.Run("wait 0.1;show;wait 1;show;" + Accept + ";wait 0.1;show", "--scene 24");
+			Assert.Contains("\"coords 0.9,0 0.1x1\" texture countdown", output);
+			Assert.Contains("\"coords 0.8,0 0.1x1\" texture countdown", Player.LastScreen(output.Substring(0, output.LastIndexOf("scene "))));
+			Assert.StartsWith("scene 3 level3", Player.LastScreen(output));
+			string prefs = File.ReadAllText(p.Prefs);
+			Assert.Contains("life\t3", prefs);
+			Assert.Contains("survivalBonus\t0", prefs);
+			Assert.Contains("score\t900", prefs);
+			Assert.StartsWith("scene 25 highscore", Player.LastScreen(p.Run("wait 0.5;" + Decline + ";wait 0.1;show", "--scene 24")));
+			Assert.StartsWith("scene 24 continue", Player.LastScreen(p.Run("wait 10.8;show", "--scene 24")));
+			Assert.StartsWith("scene 25 highscore", Player.LastScreen(p.Run("wait 11.2;show", "--scene 24")));
+		}
+	}
+
+	[Fact]
+	public void NameIsCleanedCheckedSavedAndTheListComesBackBestFirst()
+	{
+		using (Server server = new Server())
+		using (Player p = new Player())
+		{
+			File.WriteAllText(p.Prefs, "score\t500\nlife\t0\nlevel\t2\n");
+			string screen = Player.LastScreen(p.Run("wait 0.2;" + NameBox + ";type Ab c!1 and_a_long_tail_x;" + Save + ";wait 0.1;show", "--scene 25", server.Proxy));
+			Assert.Contains("Box (280,133 301x30) \"Abc1and_a_long_t\"", screen);
+			File.WriteAllText(p.Prefs, "score\t2000\nlife\t0\nlevel\t4\n");
+			string output = p.Run("wait 0.2;" + NameBox + ";type my Idiot;" + Save + ";show;" + NameBox + ";type !?;" + Save + ";show;"
+				+ NameBox + ";type Second;" + Save + ";wait 0.1;show;" + Home + ";wait 0.1;show", "--scene 25", server.Proxy);
+			string[] screens = output.Split("scene ");
+			Assert.All(new[] { screens[1], screens[2] }, s => Assert.Contains("\"This name can't be used\"", s));
+			Assert.Contains("\"Enter your name\"", screens[2]);
+			Assert.Matches("\"1\".*\n.*\"Second\".*\n.*\"2000\".*\n.*\"2\".*\n.*\"Abc1and_a_long_t\".*\n.*\"500\"", screens[3]);
+			Assert.StartsWith("0 mainmenu", screens[4]);
+			Assert.DoesNotContain("level", File.ReadAllText(p.Prefs));
+			File.WriteAllText(p.Prefs, "score\t300\nlife\t0\nlevel\t2\n");
+			Assert.StartsWith("scene 0 mainmenu", Player.LastScreen(p.Run("wait 0.2;" + No + ";wait 0.1;show", "--scene 25", server.Proxy)));
+			Assert.DoesNotContain("score", File.ReadAllText(p.Prefs));
+		}
+	}
+
+	[Fact]
+	public void WithoutTheServerTheHighscoreSceneRunsAndLogsTheFailure()
+	{
+		using (Player p = new Player())
+		{
+			File.WriteAllText(p.Prefs, "score\t500\nlife\t0\nlevel\t2\n");
+			string screen = Player.LastScreen(p.Run("wait 0.2;" + NameBox + ";type Solo;" + Save + ";wait 0.5;show", "--scene 25"));
+			Assert.Contains("\"Highscore\"", screen);
+			Assert.DoesNotContain("Solo", screen);
+			Assert.Contains("WWW http://www.highscores.example/dev/space_invaders/sethighscore.php?data=", p.Log);
+		}
+	}
+}
