@@ -1025,8 +1025,8 @@ public class GameManager : MonoBehaviour
 					else{ // count up loop through the list and save each rank->score assignment, take the one that is representing the score as in the list!
 							Debug.Log("index: " + index);
 							// Scans from the last index that matched, so the rank only rises as
-							// the score grows. The last entry is never checked.
-							for(int i = index; i < Highscore.ranks.Length-1; i++){
+							// the score grows.
+							for(int i = index; i < Highscore.ranks.Length; i++){
 								if(Highscore.rankingScore[i] < score){
 									index = i;
 									Debug.Log("i / index: " + i);
