@@ -31,17 +31,14 @@ public class BossInvaderHealScript : MonoBehaviour {
 	void Update () {
 		if(GameManager.gamePaused) return;
 		
-		// The first heal compares against time since level load, later ones against Time.time plus
-		// the interval.
 		if(bossLimp == null && Time.timeSinceLevelLoad > healTime) {
-			healTime = Time.time + healIntervalInSecs;
+			healTime = Time.timeSinceLevelLoad + healIntervalInSecs;
 			bossLimp = bossBehaviour.GetRandomBossLimp();
-			// A randomly picked part already at full life is kept in bossLimp, which blocks
-			// further heals while it stays set.
+			// A randomly picked part already at full life is skipped until the next heal time.
 			if(bossLimp.lifes < bossLimp.maxLifes) {
 				ActivateHeal();
-				bossLimp = null;
 			}
+			bossLimp = null;
 		} 
 	}
 	

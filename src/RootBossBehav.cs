@@ -167,6 +167,7 @@ public class RootBossBehaviour : MonoBehaviour
             blend = false;
             tmp = false;
             bossIsCascadeFiring = false;
+            startCascadeFiring = false; // mouth closed again
             // fireRate holds the absolute time of the next shot, not an interval.
             if (Time.timeSinceLevelLoad > fireRate)
             {
@@ -209,7 +210,28 @@ public class RootBossBehaviour : MonoBehaviour
         {
             blend = true;
             animation.CrossFade("boss_01_idle_eyemouth");
+            if (!bossIsCascadeFiring)
+            {
+                StartCoroutine(WaitForOpenMouth());
+            }
             bossIsCascadeFiring = true;
+
+            // Once the mouth is open, bursts of a random length between the two interval values,
+            // then a pause
+            if (startCascadeFiring && Time.timeSinceLevelLoad > fireRate)
+            {
+                cascadeFiredShots++;
+                if (cascadeFiredShots <= Random.Range(cascadeShootingIntervall[0], cascadeShootingIntervall[1]))
+                {
+                    fireRate = Time.timeSinceLevelLoad + initialFireRate;
+                    CascadeShooting();
+                }
+                else
+                {
+                    cascadeFiredShots = 0;
+                    fireRate = Time.timeSinceLevelLoad + interjectCascadeShooting;
+                }
+            }
         }
 
         // Rage mode first runs IntroduceBossRageMode for its timer; after that the boss moves
