@@ -81,7 +81,8 @@ namespace UnityEngine
 			int index = pendingLevel.Value;
 			pendingLevel = null;
 			playing = false;
-			foreach (GameObject go in SceneObjects()) if (go.transform.parent == null) DestroyNow(go);
+			// A child goes with its root; once that is destroyed its parent reads as null.
+			foreach (GameObject go in SceneObjects()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			scene.Clear();
 			destroys.Clear();
 			routines.Clear();
