@@ -298,6 +298,7 @@ public class OptionsScript : MonoBehaviour
 			//put everything back in place
 			GameManager.youLeave 			  = false;
 			GameManager.gamePaused			  = false;
+			GameManager.PauseGame(false);
 			GameManager.disableRenderOptionsButton = false;
 			dontDestroyShots = false;
 			askToLeave = false;
