@@ -80,9 +80,9 @@ namespace UnityEngine
 			if (pendingLevel == null) return;
 			int index = pendingLevel.Value;
 			pendingLevel = null;
-			playing = false;
 			// A child goes with its root; once that is destroyed its parent reads as null.
 			foreach (GameObject go in SceneObjects()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+			playing = false;
 			scene.Clear();
 			destroys.Clear();
 			routines.Clear();
