@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Game over, continue (scene 24), highscore (scene 25) and the rank, with the highscore server
@@ -36,8 +38,26 @@ public sealed class Server : IDisposable
 
 public class HighscoreTests
 {
-	private const string Accept = "click 639 501", Decline = "click 383 501";
+	private const string Skip = "click 496 699", Link = "click 512 384", Cancel = "click 961 63", Accept = "click 639 501", Decline = "click 383 501";
 	private const string NameBox = "touch 500 300", Save = "click 664 482", No = "click 360 482", Home = "click 512 716";
+
+	[Fact]
+	public void GameOverShowsTheDialogThenTheAdvertThenLoadsContinue()
+	{
+		using (Player p = new Player())
+		{
+			File.WriteAllText(p.Prefs, "score\t0\nlife\t1\nlevel\t1\n");
+			string[] screens = p.Run("wait 0.5;" + Skip + ";wait 30;show;" + Skip + ";show;" + Link + ";" + Cancel + ";wait 0.1;show", "--scene 1 --platform Android").Split("scene ");
+			Assert.Contains("Lifes: 0", p.Log);
+			Assert.Contains("\"The invaders have won. Earth is lost.\"", screens[1]);
+			Assert.Matches("Texture \\(0,0 1024x768\\) texture black\n.* texture advert_[01]\n", screens[2]);
+			bool first = screens[2].Contains("texture advert_0");
+			Assert.EndsWith("OpenURL: " + (first ? "market://details?id=example.game.one" : "market://details?id=example.game.two")
+				+ "\nOpenURL: " + (first ? "www.google.de" : "www.game-studio.example") + "\n", screens[2]);
+			Assert.StartsWith("24 continue", screens[3]);
+			Assert.Contains("level\t1", File.ReadAllText(p.Prefs));
+		}
+	}
 
 	[Fact]
 	public void ContinueCountsDownThenAcceptsOrGoesToTheHighscore()
@@ -83,8 +103,31 @@ public class HighscoreTests
 		}
 	}
 
+	private static void Enter(Player p, Server server, int score, string name)
+	{
+		File.WriteAllText(p.Prefs, "score\t" + score + "\nlife\t0\nlevel\t1\n");
+		p.Run("wait 0.2;" + NameBox + ";type " + name + ";" + Save + ";wait 0.1", "--scene 25", server.Proxy);
+	}
+
 	[Fact]
-	public void WithoutTheServerTheHighscoreSceneRunsAndLogsTheFailure()
+	public void RankUnderTheScoreRisesAsTheScorePassesStoredScores()
+	{
+		using (Server server = new Server())
+		using (Player p = new Player())
+		{
+			Enter(p, server, 100, "Third");
+			Enter(p, server, 200, "Second");
+			Enter(p, server, 400, "First");
+			File.Delete(p.Prefs);
+			string output = p.Run("wait 0.5;" + Skip + ";wait 5;show" + string.Concat(Enumerable.Repeat(";hold Space 1;show", 12)), "--scene 1", server.Proxy);
+			Assert.Matches("\"Score: \\d+\"\ngui Box \\(410,42 205x51\\) \"Rank: ", output);
+			string ranks = string.Concat(Regex.Matches(output, "Rank: (\\d+)").Select(m => m.Groups[1].Value));
+			Assert.Equal("321", Regex.Replace(ranks, "(.)\\1+", "$1"));
+		}
+	}
+
+	[Fact]
+	public void WithoutTheServerTheHighscoreSceneAndTheLevelRunAndLogTheFailure()
 	{
 		using (Player p = new Player())
 		{
@@ -93,6 +136,11 @@ public class HighscoreTests
 			Assert.Contains("\"Highscore\"", screen);
 			Assert.DoesNotContain("Solo", screen);
 			Assert.Contains("WWW http://www.highscores.example/dev/space_invaders/sethighscore.php?data=", p.Log);
+			File.Delete(p.Prefs);
+			screen = Player.LastScreen(p.Run("wait 0.5;" + Skip + ";wait 5;hold Space 8;show", "--scene 1"));
+			Assert.Matches("\"Score: [1-9]", screen);
+			Assert.DoesNotContain("Rank", screen);
+			Assert.Contains("WWW http://www.highscores.example/dev/space_invaders/pullRequest.php?lvl=1&s=0&sp=0: ", p.Log);
 		}
 	}
 }
