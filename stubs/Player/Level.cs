@@ -121,6 +121,9 @@ public static partial class Scenes
 		GameObject go = Obj("GameManager", "ManagerObject");
 		Audio(go, Clip("game_loop")).loop = true;
 		Audio(go);
+		// The story comes first, so its Update pauses the game on a level's first frame before the
+		// manager's spawn timers (which run on Time.time since the start) are looked at.
+		StoryStateMachine story = go.AddComponent<StoryStateMachine>();
 		GameManager game = go.AddComponent<GameManager>();
 		game.gfx_white = Tex("white");
 		game.gfx_tutorial = Tex("tutorial");
@@ -139,7 +142,6 @@ public static partial class Scenes
 		game.spawnUFO = false; // the levels' UFO comes with Ufo(); the boss level has none
 		Options(go);
 
-		StoryStateMachine story = go.AddComponent<StoryStateMachine>();
 		story.blackFullScreen = Tex("black");
 		story.gameScreens = new[] { Tex("advert_0"), Tex("advert_1") };
 		story.gfx_countdown = Tex("countdown");

@@ -79,6 +79,20 @@ public class HighscoreTests
 		}
 	}
 
+	// The level's spawn timers run on the time since the start; a level continued late still
+	// starts after its briefing and is not frozen by a UFO weapon out during the briefing.
+	[Fact]
+	public void ALevelContinuedLateStillStarts()
+	{
+		using (Player p = new Player())
+		{
+			File.WriteAllText(p.Prefs, "score\t900\nlife\t0\nlevel\t11\n");
+			string screen = Player.LastScreen(p.Run("wait 8;" + Accept + ";wait 1;" + Skip + ";wait 6;show", "--scene 24"));
+			Assert.StartsWith("scene 11 level11", screen);
+			Assert.Contains("style 20 texture options", screen);
+		}
+	}
+
 	[Fact]
 	public void NameIsCleanedCheckedSavedAndTheListComesBackBestFirst()
 	{
