@@ -48,8 +48,6 @@ namespace UnityEngine
 		public void Blend(string clip) { playing.Add(clip); }
 		public void Blend(string clip, float weight) { playing.Add(clip); }
 		public void CrossFade(string clip) { Play(clip); }
-		public bool IsPlaying(string clip) { return playing.Contains(clip); }
-		public override string ToString() { return string.Join(",", playing); }
 		internal override Component CloneFor(GameObject go)
 		{
 			Animation a = (Animation)base.CloneFor(go);
