@@ -27,7 +27,7 @@ public static partial class Scenes
 
 	private static void BossLevel()
 	{
-		LevelParts parts = BuildLevelBase(22);
+		LevelParts parts = BuildLevelBase();
 		GameManager game = parts.game;
 		// Speeds that keep each descent a whole number of fixed steps (InvaderBehaviour ends it on
 		// an exact match): 0.5, 1, ... 3 units per second, 0.6 units a row.

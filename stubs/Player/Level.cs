@@ -20,7 +20,7 @@ public static partial class Scenes
 
 	private static void Level(int index)
 	{
-		LevelParts parts = BuildLevelBase(index);
+		LevelParts parts = BuildLevelBase();
 		Invaders(parts, index);
 		Bunkers();
 		Ufo(parts, index);
@@ -58,7 +58,7 @@ public static partial class Scenes
 		return style;
 	}
 
-	internal static LevelParts BuildLevelBase(int index)
+	internal static LevelParts BuildLevelBase()
 	{
 		LevelParts parts = new LevelParts();
 		parts.explosion = Particle("explosion", 0.5f);
