@@ -487,6 +487,11 @@ public class GameManager : MonoBehaviour
 	{
 		isGameOver = true;
 		gamePaused = true;
+		disableRenderOptionsButton = true;
+
+		// Save the actual level and score, so on continue, the player can play again from that level 
+		SaveManager.SaveActualLevelToPlayerPrefs(Application.loadedLevel);
+		SaveManager.SaveScoreToPlayerPrefs(score);
 	}
 
 	private void Options()
@@ -606,10 +611,6 @@ public class GameManager : MonoBehaviour
 
 				Debug.Log("player destroyed");
 			}
-
-			// Save the actual level and score, so on continue, the player can play again from that level 
-			SaveManager.SaveActualLevelToPlayerPrefs(Application.loadedLevel);
-			SaveManager.SaveScoreToPlayerPrefs(score);
 
 			GameOver();
 			break;

@@ -93,10 +93,15 @@ public class LevelTests
 			Assert.Equal(new[] { 0.6f, 5.5f }, At(s[1], "invader_0_1"));
 			Assert.Equal(new[] { -0.7f, 5f }, At(s[2], "invader_0_1"));
 			Assert.Equal(new[] { -2.4f, 5f }, At(s[3], "invader_0_1"));
-			s = Screens(p, "wait 27;show;wait 3;show", "--scene 21", "life\t30\n");
+			s = Screens(p, "wait 4.1;hold Space 3;wait 19.9;show;wait 3;show", "--scene 21", "life\t30\nscore\t300\n");
 			Assert.DoesNotContain("The invaders have won", s[0]);
 			Assert.True(At(s[1], "invader_4_0")[1] < -5.4f);
 			Assert.Contains("\"The invaders have won. Earth is lost.\"", s[1]);
+			// Game over saves the level and the score reached, and takes the options button away.
+			Assert.DoesNotContain("style 20", s[1]);
+			Assert.Contains("\"Score: 900\"", s[1]);
+			Assert.Contains("score\t900", File.ReadAllText(p.Prefs));
+			Assert.Contains("level\t21", File.ReadAllText(p.Prefs));
 		}
 	}
 
