@@ -1018,12 +1018,13 @@ public class GameManager : MonoBehaviour
 			if(hScript.GetLoadingRanksRdy()){
 				if(Highscore.ranks.Length > 0){
 
-					// The first call takes the last entry of ranks as the starting rank.
+					// The first call takes the last entry of ranks as the starting rank, then scans as
+					// every call does.
 					if(rank == 0){
 						Debug.Log("Highscore.ranks: " + Highscore.ranks[Highscore.ranks.Length-1]);
 						rank = Highscore.ranks[Highscore.ranks.Length-1]; // get last, because it has rank #10 per default
 					}
-					else{ // count up loop through the list and save each rank->score assignment, take the one that is representing the score as in the list!
+					{ // count up loop through the list and save each rank->score assignment, take the one that is representing the score as in the list!
 							Debug.Log("index: " + index);
 							// Scans from the last index that matched, so the rank only rises as
 							// the score grows.

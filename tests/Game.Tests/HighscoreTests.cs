@@ -137,6 +137,10 @@ public class HighscoreTests
 			Assert.Matches("\"Score: \\d+\"\ngui Box \\(410,42 205x51\\) \"Rank: ", output);
 			string ranks = string.Concat(Regex.Matches(output, "Rank: (\\d+)").Select(m => m.Groups[1].Value));
 			Assert.Equal("321", Regex.Replace(ranks, "(.)\\1+", "$1"));
+
+			// A score carried into the next level has its rank from the first frame.
+			File.WriteAllText(p.Prefs, "score\t300\nlife\t3\nlevel\t2\n");
+			Assert.Contains("\"Rank: 2\"", Player.LastScreen(p.Run("wait 0.5;show", "--scene 2", server.Proxy)));
 		}
 	}
 
