@@ -98,6 +98,7 @@ public class UfoBehaviour : MonoBehaviour
 			clone.transform.position = this.transform.position;
 			shotManager.ShotSetter(shot.gameObject);
 			gameManager.SetUfoScore(100);
+			gameManager.SetScore(100);
 			shotManager.comboCounter++;
 			DeInit();
 		}

@@ -224,10 +224,10 @@ public class LevelTests
 				"--scene 1", "survivalBonus\t5\n");
 			Assert.NotNull(At(s[0], "firework(Clone)"));
 			Assert.Matches("\"Invaders\" style 31[^$]*\"625\" style 32[^$]*\"UFO\" style 31[^$]*\"200\" style 32[^$]*\"18%\"[^$]*\"Survival bonus\"[^$]*\"30\""
-				+ "[^$]*\"Hit bonus\"[^$]*\"180\"[^$]*\"1035\"[^$]*\"Total\" style 31[^$]*\"835\"", s[0]);
+				+ "[^$]*\"Hit bonus\"[^$]*\"180\"[^$]*\"1035\"[^$]*\"Total\" style 31[^$]*\"1035\"", s[0]);
 			Assert.StartsWith("scene 2 level2", s[1]);
 			string prefs = File.ReadAllText(p.Prefs);
-			foreach (string saved in new[] { "score\t835", "life\t3", "level\t2", "survivalBonus\t10" }) Assert.Contains(saved, prefs);
+			foreach (string saved in new[] { "score\t1035", "life\t3", "level\t2", "survivalBonus\t10" }) Assert.Contains(saved, prefs);
 		}
 	}
 
