@@ -898,6 +898,7 @@ public class GameManager : MonoBehaviour
 
 				gamePaused = false; 
 				backPressed = false;
+				disableRenderOptionsButton = false;
 				optionScript.showOptions = false;
 				inOptions = false;
 			}

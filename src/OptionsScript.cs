@@ -300,6 +300,8 @@ public class OptionsScript : MonoBehaviour
 			GameManager.gamePaused			  = false;
 			GameManager.PauseGame(false);
 			GameManager.disableRenderOptionsButton = false;
+			GameManager.backPressed = false;
+			showOptions = false;
 			dontDestroyShots = false;
 			askToLeave = false;
 		}

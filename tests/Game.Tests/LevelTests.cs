@@ -238,6 +238,7 @@ public class LevelTests
 		{
 			// The UFO is up, so its weapon stops the time while the game is paused.
 			string[] s = Screens(p, "wait 6.1;" + Options + ";show;wait 0.5;show;" + Ok + ";wait 0.5;show;press Escape;wait 0.5;show;click 673 548;wait 0.5;show;"
+				+ Options + ";press Escape;wait 0.5;show;" + Options + ";click 412 688;click 673 548;wait 0.5;show;"
 				+ Options + ";click 412 688;show;click 351 548;wait 0.1;show", "--scene 2");
 			Assert.Contains("style 14", s[0]);
 			Assert.Equal(At(s[0], "ufo(Clone)"), At(s[1], "ufo(Clone)"));
@@ -247,8 +248,13 @@ public class LevelTests
 			Assert.Equal(-14.2f, At(s[3], "ufo(Clone)")[0]);
 			Assert.DoesNotContain("really", s[4]);
 			Assert.Equal(-13.2f, At(s[4], "ufo(Clone)")[0]);
-			Assert.Contains("\"Do you really want to leave this battle?\"", s[5]);
-			Assert.StartsWith("scene 0 mainmenu", s[6]);
+			// Escape closes the options and brings the button back; staying after "back to menu" closes them too.
+			Assert.Contains("style 20 texture options", s[5]);
+			Assert.DoesNotContain("style 14", s[5]);
+			Assert.DoesNotContain("style 14", s[6]);
+			Assert.NotEqual(At(s[4], "ufo(Clone)"), At(s[6], "ufo(Clone)"));
+			Assert.Contains("\"Do you really want to leave this battle?\"", s[7]);
+			Assert.StartsWith("scene 0 mainmenu", s[8]);
 		}
 	}
 
