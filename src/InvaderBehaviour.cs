@@ -179,7 +179,7 @@ public class InvaderBehaviour : MonoBehaviour {
 			{
 				if(circular || wave)
 				{
-					if( Mathf.Abs(origin.y - (helpVector.y-linespacing))<0.0001f)
+					if(origin.y - (helpVector.y-linespacing) < 0.0001f)
 					{
 						isDescending=false;
 					}
@@ -190,7 +190,7 @@ public class InvaderBehaviour : MonoBehaviour {
 				}
 				else
 				{
-					if(Mathf.Abs(transform.position.y-(helpVector.y-linespacing))<0.0001f)
+					if(transform.position.y-(helpVector.y-linespacing) < 0.0001f)
 					{
 						isDescending=false;
 					}

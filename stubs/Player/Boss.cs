@@ -29,8 +29,7 @@ public static partial class Scenes
 	{
 		LevelParts parts = BuildLevelBase();
 		GameManager game = parts.game;
-		// Speeds that keep each descent a whole number of fixed steps (InvaderBehaviour ends it on
-		// an exact match): 0.5, 1, ... 3 units per second, 0.6 units a row.
+		// 0.5 units per second, 0.5 more with each kill; rows 0.6 units apart.
 		game.invaderSpeed = 0.5f;
 		game.speedUpFactor = 0.5f;
 

@@ -97,6 +97,11 @@ public class BossTests
 			Assert.Equal(wave[0][1] - 0.6f, wave[wave.Count - 1][1], 1);
 			List<float> circling = s.Skip(3).Select(x => At(x, "circular_invader_4")[1]).ToList();
 			Assert.True(circling.Max() - circling.Min() > 1f);
+
+			// A kill during a descent speeds it up past the line; the descent still ends there.
+			string late = Screens(p.Run(Skip + "wait 8;hold A 1.48;hold Space 3;wait 8;show", "--scene 22"))[0];
+			Assert.DoesNotContain("have won", late);
+			Assert.InRange(At(late, "circular_invader_5")[1], -2.7f, 0f);
 		}
 	}
 
