@@ -124,6 +124,8 @@ public class BossBehaviour : MonoBehaviour {
 		// Iterating backwards keeps indices valid while removing entries.
 		for(int i = settingsList.Count-1; i >= 0; i--) {
 			if(settingsList[i].markedForDeletion) {
+				// A weapon's coroutine dies with its part, so the part's turn ends here.
+				if(settingsList[i].weapon == previousBossWeapon) weaponIsDone = true;
 				Destroy(settingsList[i].hitZone);
 				Destroy(settingsList[i].limp);
 				Destroy(settingsList[i].weapon);

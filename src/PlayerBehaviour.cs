@@ -301,7 +301,7 @@ public class PlayerBehaviour : MonoBehaviour {
     private void OnTriggerEnter(Collider shot) {
         // Order matters: lives drop before PlayLifeIconExplode, which picks the icon by the new
         // count (3 lives down to 2 uses icon 2).
-        if(shot.tag == "EnemyWeapon") {
+        if(shot.tag == "EnemyWeapon" && GetComponent<MeshCollider>().isTrigger) {
             Debug.Log("got hitted by enemy");
             Debug.Log("lifes before: " + gameManager.lifes);
             StartCoroutine(Invincibility());
@@ -380,8 +380,8 @@ public class PlayerBehaviour : MonoBehaviour {
     }
     
     IEnumerator Invincibility() {
-        // For 2 seconds the collider is solid instead of a trigger, so OnTriggerEnter does not
-        // fire and no more lives are lost.
+        // For 2 seconds the collider is solid instead of a trigger. A trigger hitter still enters
+        // it, so OnTriggerEnter takes no life while it is solid.
         GetComponent<MeshCollider>().isTrigger = false;
         yield return new WaitForSeconds(2);
         GetComponent<MeshCollider>().isTrigger = true;

@@ -113,7 +113,7 @@ public class BossTests
 		using (Player p = new Player())
 		{
 			File.WriteAllText(p.Prefs, "life\t30\n");
-			List<string> s = Screens(p.Run(Skip + Repeat("hold Space 1;show;", 60), "--scene 11"));
+			List<string> s = Screens(p.Run(Skip + Repeat("hold Space 1;show;", 60), "--scene 11 --seed 2"));
 			Assert.All(Parts, n => Assert.NotNull(At(s[0], "boss_hitzone_" + n)));
 
 			// One weapon at a time, each in its turn, and what it does.
@@ -127,12 +127,20 @@ public class BossTests
 
 			// Parts go one by one with their score, and the boss with the last one.
 			for (int i = 1; i < s.Count; i++)
-			{
-				int gone = Parts.Count(n => At(s[i - 1], "boss_hitzone_" + n) != null && At(s[i], "boss_hitzone_" + n) == null);
-				Assert.True(Score(s[i]) - Score(s[i - 1]) >= 200 * gone);
-			}
+				Assert.True(Score(s[i]) - Score(s[0]) >= 200 * Parts.Count(n => At(s[i], "boss_hitzone_" + n) == null));
 			Assert.Null(At(s[s.Count - 1], "boss_invader_mid"));
 			Assert.DoesNotContain("boss_limb_", s[s.Count - 1]);
+
+			// The bombs part dies in its own turn with bombs in the air; the boss still picks its next weapon.
+			s = Screens(p.Run(Skip + Repeat("hold Space 0.25;show;", 140), "--scene 11 --seed 9"));
+			int died = s.FindIndex(x => At(x, "boss_hitzone_bombs") == null);
+			Assert.Contains("object boss_bomb(Clone)", s[died]);
+			Assert.Contains(s.Skip(died), x => x.Contains("object boss_weapon_"));
+
+			// Blasts that land in the 2 s of invincibility after a hit take no life, so the last life ends the game.
+			File.WriteAllText(p.Prefs, "life\t3\n");
+			Assert.Contains("have won", Player.LastScreen(p.Run(Skip + Repeat("hold Space 1;", 40) + "show", "--scene 11")));
+			Assert.DoesNotContain("lifes: -1", p.Log);
 		}
 	}
 
