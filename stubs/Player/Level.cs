@@ -213,7 +213,8 @@ public static partial class Scenes
 		}
 	}
 
-	// Four bunkers of six tiles; each tile goes on the first touch.
+	// Four bunkers of six tiles; each tile goes on the first touch. Its solid box beside the trigger
+	// gives an invader shot the collision that leaves a tile particle.
 	private static void Bunkers()
 	{
 		for (int b = 0; b < 4; b++)
@@ -223,6 +224,7 @@ public static partial class Scenes
 				Vector3 at = new Vector3(-6 + 4 * b + (i % 3 - 1) * 0.55f, -4 + i / 3 * 0.55f, 0);
 				GameObject tile = Visible(Obj("bunker_" + b + "_" + i, "Bunker", at, new Vector3(0.5f, 0.5f, 1)));
 				Box(tile, true);
+				Box(tile, false);
 				tile.AddComponent<Bunker>();
 			}
 		}
