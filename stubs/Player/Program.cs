@@ -24,6 +24,7 @@ public static class Program
 				case "--platform": Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true); break;
 				case "--prefs": PlayerPrefs.FilePath = args[i + 1]; break;
 				case "--log": Debug.LogPath = args[i + 1]; break;
+				case "--screen": Screen.width = int.Parse(args[i + 1]); Screen.height = int.Parse(args[++i + 1]); break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		}
@@ -111,7 +112,7 @@ public static class Program
 			case "tilt": Input.acceleration = new Vector3(float.Parse(w[1]), 0, 0); break;
 			case "type":
 				if (TouchScreenKeyboard.current == null) { Console.WriteLine("no keyboard open"); break; }
-				TouchScreenKeyboard.current.text = line.Substring(line.IndexOf(' ') + 1);
+				TouchScreenKeyboard.current.text = line.Substring(Math.Min(5, line.Length));
 				TouchScreenKeyboard.current.done = true;
 				Step();
 				break;
