@@ -20,10 +20,7 @@ public sealed class Server : IDisposable
 		free.Start();
 		int port = ((IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
-		string here = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar), root = here;
-		while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
-		string dll = Path.Combine(root, "stubs", "HighscoreServer", "bin", Path.GetFileName(Path.GetDirectoryName(here)), "net10.0", "HighscoreServer.dll");
-		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port) { RedirectStandardOutput = true });
+		process = Process.Start(new ProcessStartInfo("dotnet", "\"" + Player.Dll("HighscoreServer") + "\" " + port) { RedirectStandardOutput = true });
 		process.BeginOutputReadLine();
 		Proxy = "http://127.0.0.1:" + port;
 		for (int i = 0; ; i++)

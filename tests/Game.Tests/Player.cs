@@ -15,13 +15,14 @@ public sealed class Player : IDisposable
 
 	public Player() { Directory.CreateDirectory(Folder); }
 
-	private static string Dll()
+	// The built dll of a project under stubs/, in the tests' own configuration.
+	public static string Dll(string project = "Player")
 	{
 		string here = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
 		string config = Path.GetFileName(Path.GetDirectoryName(here));
 		string root = here;
 		while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
-		return Path.Combine(root, "stubs", "Player", "bin", config, "net10.0", "Player.dll");
+		return Path.Combine(root, "stubs", project, "bin", config, "net10.0", project + ".dll");
 	}
 
 	public string Run(string commands, string options = "", string proxy = null)
