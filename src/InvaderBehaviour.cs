@@ -132,6 +132,8 @@ public class InvaderBehaviour : MonoBehaviour {
 
 			if(!isDescending)
 			{
+				// Each invader keeps its own start of the next descent; only the one at the wall turns the row.
+				helpVector = (circular || wave) ? origin : transform.position;
 				if(isRight)
 				{
 					MoveRight();

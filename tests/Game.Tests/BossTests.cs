@@ -80,7 +80,7 @@ public class BossTests
 	{
 		using (Player p = new Player())
 		{
-			List<string> s = Screens(p.Run(Skip + "wait 0.25;show;wait 0.25;show;hold Space 2.5;show;" + Repeat("wait 1;show;", 12), "--scene 22"));
+			List<string> s = Screens(p.Run(Skip + "wait 0.25;show;wait 0.25;show;hold Space 2.5;show;" + Repeat("wait 1;show;", 14), "--scene 22"));
 			float[] a = At(s[0], "wave_invader_0"), b = At(s[1], "wave_invader_0");
 			Assert.InRange(Math.Abs(b[1] - a[1]), 0.2f, 0.3f);
 			Assert.InRange(a[0] - b[0], 0.1f, 0.15f);
@@ -91,10 +91,11 @@ public class BossTests
 			Assert.True(Regex.Matches(s[2], "_invader_\\d tag Alien").Count < 6);
 			Assert.True(Score(s[2]) >= 75);
 
-			// At the wall the row turns and drops one line spacing (0.6).
+			// At each wall the row turns and drops one line spacing (0.6): at the left, then at the right.
 			List<float[]> wave = s.Skip(3).Select(x => At(x, "wave_invader_0")).ToList();
 			Assert.Contains(Enumerable.Range(1, wave.Count - 2), i => wave[i][0] < wave[i - 1][0] && wave[i + 1][0] > wave[i][0]);
-			Assert.Equal(wave[0][1] - 0.6f, wave[wave.Count - 1][1], 1);
+			Assert.Contains(wave, w => Math.Abs(w[1] - (wave[0][1] - 0.6f)) < 0.05f);
+			Assert.Equal(wave[0][1] - 1.2f, wave[wave.Count - 1][1], 1);
 			List<float> circling = s.Skip(3).Select(x => At(x, "circular_invader_4")[1]).ToList();
 			Assert.True(circling.Max() - circling.Min() > 1f);
 
