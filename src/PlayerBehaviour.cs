@@ -405,7 +405,7 @@ public class PlayerBehaviour : MonoBehaviour {
         gameObject.transform.GetChild(1).gameObject.SetActive(true);
         gameObject.transform.GetChild(3).gameObject.SetActive(true);
         ressetingPlayerPos = false;
-        allowFiring = true;
+        allowFiring = allowPlayerMovement; // a won level has taken both away
         Debug.Log("Player resetted");
         
     }

@@ -114,7 +114,7 @@ public class BossTests
 		using (Player p = new Player())
 		{
 			File.WriteAllText(p.Prefs, "life\t30\n");
-			List<string> s = Screens(p.Run(Skip + Repeat("hold Space 1;show;", 60), "--scene 11 --seed 2"));
+			List<string> s = Screens(p.Run(Skip + Repeat("hold Space 1;show;", 60), "--scene 11 --seed 7"));
 			Assert.All(Parts, n => Assert.NotNull(At(s[0], "boss_hitzone_" + n)));
 
 			// One weapon at a time, each in its turn, and what it does.

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -228,6 +229,12 @@ public class LevelTests
 			Assert.StartsWith("scene 2 level2", s[1]);
 			string prefs = File.ReadAllText(p.Prefs);
 			foreach (string saved in new[] { "score\t1035", "life\t3", "level\t2", "survivalBonus\t10" }) Assert.Contains(saved, prefs);
+			// A life lost just before the win: the tank comes back but does not fire on the score screen, so the rows add up.
+			s = Screens(p, "wait 1;click 512 451;click 512 500;wait 0.5;" + Skip + ";wait 5;hold Space 40;show", "--scene 0",
+				"showTutorial\t1\nscore\t905\nlife\t3\nlevel\t2\nsurvivalBonus\t5\n");
+			int[] rows = Regex.Matches(s[0], "\"(\\d+)\" style 32").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+			Assert.Equal(rows[4], rows[0] + rows[1] + rows[2] + rows[3]);
+			Assert.Equal(905 + rows[4], rows[5]);
 		}
 	}
 
