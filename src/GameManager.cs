@@ -897,6 +897,7 @@ public class GameManager : MonoBehaviour
 				optionScript.ReferenceToOptionsButtonTexture(optionScript.optionsTexture); // Reference to the Button again, not very pretty but works, i need the references to the textures (see optionsScript)!!!!!!! :(
 
 				gamePaused = false; 
+				PauseGame(false);
 				backPressed = false;
 				disableRenderOptionsButton = false;
 				optionScript.showOptions = false;

@@ -255,8 +255,9 @@ public class LevelTests
 			Assert.Equal(-14.2f, At(s[3], "ufo(Clone)")[0]);
 			Assert.DoesNotContain("really", s[4]);
 			Assert.Equal(-13.2f, At(s[4], "ufo(Clone)")[0]);
-			// Escape closes the options and brings the button back; staying after "back to menu" closes them too.
+			// Escape closes the options, brings the button back and lets the time run again; staying after "back to menu" closes them too.
 			Assert.Contains("style 20 texture options", s[5]);
+			Assert.Equal(-12.1f, At(s[5], "ufo(Clone)")[0]);
 			Assert.DoesNotContain("style 14", s[5]);
 			Assert.DoesNotContain("style 14", s[6]);
 			Assert.NotEqual(At(s[4], "ufo(Clone)"), At(s[6], "ufo(Clone)"));
