@@ -165,14 +165,12 @@ public class InvaderBehaviour : MonoBehaviour {
 				{
 					if(leftCircWall || rightCircWall)
 					{
-						helpVector = origin;
 						isRight=!isRight;
 						isDescending=true;
 					}
 				}
 				else if(leftWall || rightWall)
 				{
-					helpVector = new Vector3(transform.position.x,transform.position.y,0);
 					isRight=!isRight;
 					isDescending=true;
 				}
