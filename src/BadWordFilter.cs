@@ -28,7 +28,7 @@ public class BadWordFilter : MonoBehaviour {
 		// Carriage returns are stripped first so Windows line endings don't leave a trailing '\r'
 		// on each word, which would stop substring matches.
 		string text = newtext.text.Replace("\r", "");
-		badWords = text.Split('\n');
+		badWords = text.Split(new char[] {'\n'}, StringSplitOptions.RemoveEmptyEntries);
 		badWordsLoaded = true;
 		Debug.Log("Badword filter loaded.");
 	}
@@ -40,7 +40,7 @@ public class BadWordFilter : MonoBehaviour {
 		
 		if(www.error == null) {
 			string text = www.text.Replace("\r", "");
-			badWords = text.Split('\n');
+			badWords = text.Split(new char[] {'\n'}, StringSplitOptions.RemoveEmptyEntries);
 			Debug.Log("Badword filter loaded.");
 		} else {
 			badWords = new string[1];
