@@ -580,8 +580,10 @@ public class StoryStateMachine : MonoBehaviour
 					Debug.LogWarning("No referenced advertising link !");	
 				}
 			}
-			
-			Application.OpenURL("www.google.de");
+			else
+			{
+				Application.OpenURL("www.google.de");
+			}
 		}
 		else
 		{
@@ -607,7 +609,10 @@ public class StoryStateMachine : MonoBehaviour
 					Debug.LogWarning("No referenced advertising link !");	
 				}
 			}
-			Application.OpenURL("www.game-studio.example");	
+			else
+			{
+				Application.OpenURL("www.game-studio.example");	
+			}
 		}
 		
 	}

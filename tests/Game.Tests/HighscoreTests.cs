@@ -49,10 +49,15 @@ public class HighscoreTests
 			Assert.Contains("\"The invaders have won. Earth is lost.\"", screens[1]);
 			Assert.Matches("Texture \\(0,0 1024x768\\) texture black\n.* texture advert_[01]\n", screens[2]);
 			bool first = screens[2].Contains("texture advert_0");
-			Assert.EndsWith("OpenURL: " + (first ? "market://details?id=example.game.one" : "market://details?id=example.game.two")
-				+ "\nOpenURL: " + (first ? "www.google.de" : "www.game-studio.example") + "\n", screens[2]);
+			Assert.EndsWith("OpenURL: " + (first ? "market://details?id=example.game.one" : "market://details?id=example.game.two") + "\n", screens[2]);
 			Assert.StartsWith("24 continue", screens[3]);
 			Assert.Contains("level\t1", File.ReadAllText(p.Prefs));
+
+			// On a phone the advert opens its store link only; seed 2 shows the other advert.
+			File.WriteAllText(p.Prefs, "score\t0\nlife\t1\nlevel\t1\n");
+			string other = p.Run("wait 0.5;" + Skip + ";wait 30;" + Skip + ";show;" + Link, "--scene 1 --platform Android --seed 2");
+			Assert.Contains("texture advert_" + (first ? 1 : 0) + "\n", other);
+			Assert.EndsWith("OpenURL: " + (first ? "market://details?id=example.game.two" : "market://details?id=example.game.one") + "\n", other);
 		}
 	}
 
