@@ -184,10 +184,9 @@ public class Highscore : MonoBehaviour
 		else
 		{
         Debug.Log("highscore result: " + web.text);
-		}
-
         PlayerPrefs.DeleteKey("score");
         PlayerPrefs.Save();
+		}
 
 		StartCoroutine(GetHighscore());
 	}

@@ -156,6 +156,7 @@ public class HighscoreTests
 			Assert.Contains("\"Highscore\"", screen);
 			Assert.DoesNotContain("Solo", screen);
 			Assert.Contains("WWW http://www.highscores.example/dev/space_invaders/sethighscore.php?data=", p.Log);
+			Assert.Contains("score\t500", File.ReadAllText(p.Prefs));
 			File.Delete(p.Prefs);
 			screen = Player.LastScreen(p.Run("wait 0.5;" + Skip + ";wait 5;hold Space 8;show", "--scene 1"));
 			Assert.Matches("\"Score: [1-9]", screen);
