@@ -52,7 +52,7 @@ public class ContinueScript : MonoBehaviour
 	void Update () 
 	{
 		time = maxTime - Time.timeSinceLevelLoad;
-		timer = (int)time;
+		timer = Mathf.FloorToInt(time);
 		
 		
 		if (timer >= 0)

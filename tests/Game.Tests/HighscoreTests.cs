@@ -76,8 +76,8 @@ public class HighscoreTests
 			Assert.Contains("survivalBonus\t0", prefs);
 			Assert.Contains("score\t900", prefs);
 			Assert.StartsWith("scene 25 highscore", Player.LastScreen(p.Run("wait 0.5;" + Decline + ";wait 0.1;show", "--scene 24")));
-			Assert.StartsWith("scene 24 continue", Player.LastScreen(p.Run("wait 10.8;show", "--scene 24")));
-			Assert.StartsWith("scene 25 highscore", Player.LastScreen(p.Run("wait 11.2;show", "--scene 24")));
+			Assert.StartsWith("scene 24 continue", Player.LastScreen(p.Run("wait 9.8;show", "--scene 24")));
+			Assert.StartsWith("scene 25 highscore", Player.LastScreen(p.Run("wait 10.2;show", "--scene 24")));
 		}
 	}
 
