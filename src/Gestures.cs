@@ -53,7 +53,7 @@ public class Gestures : MonoBehaviour
             if( Input.GetMouseButtonUp(0) ) {
                 Vector2 endPosition = (Vector2)Input.mousePosition;
                 Vector2 delta = endPosition - startPosition;
-                float distance = Mathf.Sqrt(Mathf.Pow(delta.x,2)+Mathf.Pow(delta.y,2));
+                float distance = Mathf.Sqrt(Mathf.Pow(delta.x,2));
 
                 if(startPosition.x < endPosition.x && distance > 300)
                 {
