@@ -88,8 +88,8 @@ public class BadWordFilter : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Same cleaning as CheckName but without the cache; a name that is empty after cleaning always
-	/// comes back as not OK.
+	/// Same cleaning as CheckName but without the cache's early return; it leaves its name and verdict
+	/// as the cached ones. A name that is empty after cleaning always comes back as not OK.
 	/// </summary>
 	public static ReturnValues CheckNameBool(string _name){
 		ReturnValues returnValues = new ReturnValues();
@@ -114,6 +114,7 @@ public class BadWordFilter : MonoBehaviour {
 			}
 		}
 
+		enteredName = _name;
 		if (_name.Length > 0) {
 			returnValues.name = _name;
 			returnValues.nameOk = enteredNameOK;
