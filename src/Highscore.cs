@@ -95,7 +95,7 @@ public class Highscore : MonoBehaviour
 
     private void Update()
     {
-			if(Input.GetKeyDown(KeyCode.E))
+			if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.E))
 			{
 				stringExtension = (new System.Random()).Next(9999);
 				int aktCurrentLvl = PlayerPrefs.GetInt("level");
@@ -445,7 +445,7 @@ public class Highscore : MonoBehaviour
 			}
 		}
 		
-		scrollPosition = GUI.BeginScrollView(new Rect(highscoreHelperRect.x,highscoreHelperRect.y,highscoreHelperRect.width+25,highscoreHelperRect.height),scrollPosition,new Rect(highscoreHelperRect.x,highscoreHelperRect.y,highscoreHelperRect.width,highscoreHelperRect.height*i),false,true);
+		scrollPosition = GUI.BeginScrollView(new Rect(highscoreHelperRect.x,highscoreHelperRect.y,highscoreHelperRect.width+25,highscoreHelperRect.height),scrollPosition,new Rect(highscoreHelperRect.x,highscoreHelperRect.y,highscoreHelperRect.width,35*i),false,true);
         
         if(scores == null)
         {

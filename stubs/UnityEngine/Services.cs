@@ -177,6 +177,8 @@ namespace UnityEngine
 	{
 		// Set by the player from its setting; null writes nothing.
 		public static string LogPath = "Player.log";
+		// The player stands in for a release build.
+		public static bool isDebugBuild { get { return false; } }
 		private static StreamWriter writer;
 		private static string openPath;
 
