@@ -44,6 +44,8 @@ public class BossBehaviour : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		activationTimeHelper = activationTime - 0;
+		// Static, so a volley cut off by leaving the level must not block the boss of the next load.
+		weaponIsDone = true;
 		gameManager = (GameManager)FindObjectOfType(typeof(GameManager));
 		// Regular invader shooting is switched off while the boss is present.
 		gameManager.GetComponent<InvaderShotManager>().enabled = false;

@@ -138,6 +138,13 @@ public class BossTests
 			Assert.Contains("object boss_bomb(Clone)", s[died]);
 			Assert.Contains(s.Skip(died), x => x.Contains("object boss_weapon_"));
 
+			// Left in a volley, the level continued from the menu: its boss picks weapons again.
+			File.WriteAllText(p.Prefs, "life\t30\nlevel\t11\n");
+			s = Screens(p.Run(Skip + "wait 8.5;show;click 960 64;click 412 688;click 351 548;wait 0.5;click 512 450;click 512 500;wait 0.5;"
+				+ Skip + Repeat("wait 1;show;", 3), "--scene 11 --seed 7"));
+			Assert.Contains("object boss_bomb(Clone)", s[0]);
+			Assert.Contains(s.Skip(1), x => x.Contains("object boss_weapon_"));
+
 			// Blasts that land in the 2 s of invincibility after a hit take no life, so the last life ends the game.
 			File.WriteAllText(p.Prefs, "life\t3\n");
 			Assert.Contains("have won", Player.LastScreen(p.Run(Skip + Repeat("hold Space 1;", 40) + "show", "--scene 11")));
