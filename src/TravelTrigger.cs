@@ -34,13 +34,13 @@ public class TravelTrigger : MonoBehaviour {
     void Update()
     {
         /// Balance trigger collisions /////////////////////////////////////////////////////////////////////////////////////////////////////
-        if (leftCounter == 0 && rightTrigger.rightCounter == 0 )
+        if (leftTrigger.leftCounter == 0 && rightTrigger.rightCounter == 0 )
         {
             Debug.Log("1# Change to normal mode?");
             rootBossBehaviour.SetChangeShotBehaviour(false);
         }
 
-        if (leftTrigger.leftCounter == 0 && rightCounter == 0)
+        if (leftTrigger.leftCounter == 0 && rightTrigger.rightCounter == 0)
         {
             Debug.Log("2# Change to normal mode?");
             rootBossBehaviour.SetChangeShotBehaviour(false);

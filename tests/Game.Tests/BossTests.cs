@@ -56,6 +56,12 @@ public class BossTests
 			string log = p.Log;
 			Assert.True(log.IndexOf("heavy shooting", log.IndexOf("RAGE MODE ON", StringComparison.Ordinal), StringComparison.Ordinal) > 0);
 
+			// Shots go back to normal only while neither travel trigger counts passes.
+			int[] counting = new int[2];
+			foreach (Match m in Regex.Matches(log, @"(left|right)Counter: (\d)|Change to normal mode"))
+				if (m.Groups[1].Success) counting[m.Groups[1].Value == "left" ? 0 : 1] = int.Parse(m.Groups[2].Value);
+				else Assert.Equal(0, counting[0] + counting[1]);
+
 			// The trigger's third pass speeds the boss up, the fourth opens the mouth for the cascade.
 			Assert.Contains(Enumerable.Range(1, 45), i => Math.Abs(boss[i][0] - boss[i - 1][0]) > 4f);
 			int cascade = s.FindIndex(x => x.Contains("object boss_cascade_shot(Clone)"));
