@@ -3,15 +3,14 @@ using UnityEngine;
 public class BossInvader_FireAndForgetBehaviour : MonoBehaviour {
 	
 	
-	private BossInvadersShots biShots;
+	[HideInInspector]
+	public BossInvadersShots biShots;
 	private Vector3 moveVector;
 	private float shotRange = 10f;
 	
 	// Use this for initialization
 	void Start () {
-		// Direction and start position are taken from the first BossInvadersShots found, not
-		// necessarily the one that fired.
-		biShots = (BossInvadersShots)FindObjectOfType(typeof(BossInvadersShots));
+		// Direction and start position are taken from the BossInvadersShots that fired it.
 		moveVector = biShots.GetMoveVector();
 		transform.position = biShots.GetPositionVector();
 	}

@@ -55,7 +55,7 @@ public class BossInvadersShots : MonoBehaviour {
 			
 			// Spawned without a position; the shot moves itself to this object's position in its
 			// own Start.
-			Instantiate(shotPrefab);
+			((GameObject)Instantiate(shotPrefab)).GetComponent<BossInvader_FireAndForgetBehaviour>().biShots = this;
 		}
 		
 	}
