@@ -26,7 +26,7 @@ public class BossInvadersShots : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		Debug.Log(gameObject.name + " reporting");
-		nextFire = firstFireAfterXSeconds;
+		nextFire = Time.timeSinceLevelLoad + firstFireAfterXSeconds;
 		moveVector = new Vector3(0f,-shotSpeed, 0f);
 		
 		if(stopCreatingShots) {
