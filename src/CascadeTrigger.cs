@@ -22,6 +22,10 @@ public class CascadeTrigger : MonoBehaviour
         // Static, so with more than one CascadeTrigger the last Start wins; RootBossBehaviour
         // reads it to reset the trigger.
         initPosition = this.transform.position;
+        // Static too, so a speed-up or cascade cut off by leaving the level must not carry into the
+        // next load, where it would keep the boss from shooting.
+        speedUpNow = false;
+        startCascadeShootingMode = false;
     }
 
     void Update()

@@ -10,6 +10,8 @@ using Xunit;
 public class BossTests
 {
 	private const string Skip = "click 496 699;wait 4;";
+	// Back to the menu through the in-game options, then continue the saved level.
+	private const string LeaveAndContinue = "click 960 64;click 412 688;click 351 548;wait 0.5;click 512 450;click 512 500;wait 0.5;";
 
 	private static string Repeat(string commands, int times) { return string.Concat(Enumerable.Repeat(commands, times)); }
 
@@ -78,6 +80,12 @@ public class BossTests
 			Assert.Contains("\"10000\" style 32", end);
 			Assert.Contains("bossKilled\t1", File.ReadAllText(p.Prefs));
 			Assert.StartsWith("scene 25 highscore", s[s.Count - 1]);
+
+			// Left in its cascade, the level continued from the menu: the new boss shoots.
+			File.WriteAllText(p.Prefs, "life\t9\nlevel\t22\n");
+			s = Screens(p.Run(Skip + "wait 14;show;" + LeaveAndContinue + Skip + "wait 3;show", "--scene 22"));
+			Assert.Contains("object boss_cascade_shot(Clone)", s[0]);
+			Assert.Contains("object boss_shot(Clone)", s[1]);
 		}
 	}
 
@@ -146,8 +154,7 @@ public class BossTests
 
 			// Left in a volley, the level continued from the menu: its boss picks weapons again.
 			File.WriteAllText(p.Prefs, "life\t30\nlevel\t11\n");
-			s = Screens(p.Run(Skip + "wait 8.5;show;click 960 64;click 412 688;click 351 548;wait 0.5;click 512 450;click 512 500;wait 0.5;"
-				+ Skip + Repeat("wait 1;show;", 3), "--scene 11 --seed 7"));
+			s = Screens(p.Run(Skip + "wait 8.5;show;" + LeaveAndContinue + Skip + Repeat("wait 1;show;", 3), "--scene 11 --seed 7"));
 			Assert.Contains("object boss_bomb(Clone)", s[0]);
 			Assert.Contains(s.Skip(1), x => x.Contains("object boss_weapon_"));
 
