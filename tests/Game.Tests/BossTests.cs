@@ -152,11 +152,19 @@ public class BossTests
 			Assert.Contains("object boss_bomb(Clone)", s[died]);
 			Assert.Contains(s.Skip(died), x => x.Contains("object boss_weapon_"));
 
-			// Left in a volley, the level continued from the menu: its boss picks weapons again.
-			File.WriteAllText(p.Prefs, "life\t30\nlevel\t11\n");
-			s = Screens(p.Run(Skip + "wait 8.5;show;" + LeaveAndContinue + Skip + Repeat("wait 1;show;", 3), "--scene 11 --seed 7"));
+			// Left in a volley, the level continued from the menu: its boss picks weapons again, and heals
+			// more than once between 25 s and 28 s (a heal turn there; turns take 2 s), on the level's clock.
+			int[] heals = new int[2];
+			for (int k = 0; k < 2; k++)
+			{
+				File.WriteAllText(p.Prefs, "life\t30\nlevel\t11\n");
+				int logged = p.Log.Length;
+				s = Screens(p.Run(Skip + "wait 8.5;show;" + LeaveAndContinue + Skip + Repeat("hold Space 1;show;", 25 + 3 * k), "--scene 11 --seed 7"));
+				heals[k] = Regex.Matches(p.Log.Substring(logged), " heals ").Count;
+			}
 			Assert.Contains("object boss_bomb(Clone)", s[0]);
-			Assert.Contains(s.Skip(1), x => x.Contains("object boss_weapon_"));
+			Assert.Contains("object boss_weapon_", s[1]);
+			Assert.True(heals[1] - heals[0] > 1);
 
 			// Blasts that land in the 2 s of invincibility after a hit take no life, so the last life ends the game.
 			File.WriteAllText(p.Prefs, "life\t3\n");
