@@ -281,8 +281,8 @@ public class ClusterBombCreation : MonoBehaviour {
 	
 	/// <summary>
 	/// With ufoIsAlive true, this clears siblings that were already falling when the UFO vanished.
-	/// With false, it clears bombs that never dropped. Indexes 0 to 2 assume the full cluster of
-	/// three is still found by tag.
+	/// With false, it clears bombs that never dropped. The last index found stands for the third
+	/// bomb, so two left are cleared as well as three.
 	/// </summary>
 	void DestroyBombsToRightTime(bool ufoIsAlive)
 	{	
@@ -304,10 +304,10 @@ public class ClusterBombCreation : MonoBehaviour {
 						
 						if(throwCows){
 							Debug.Log("Name[0]: " + arrayBomb[0].name);
-							Debug.Log("Name[2]: " + arrayBomb[2].name);
+							Debug.Log("Name[last]: " + arrayBomb[arrayBomb.Length - 1].name);
 							
 							Destroy(arrayBomb[0].gameObject);
-							Destroy(arrayBomb[2].gameObject);
+							Destroy(arrayBomb[arrayBomb.Length - 1].gameObject);
 						}
 						else {
 							Debug.Log("Name[0]: " + arrayBomb[0].name);
@@ -362,7 +362,7 @@ public class ClusterBombCreation : MonoBehaviour {
 						
 						Destroy(arrayBomb[0].gameObject);
 						Destroy(arrayBomb[1].gameObject);
-						Destroy(arrayBomb[2].gameObject);
+						Destroy(arrayBomb[arrayBomb.Length - 1].gameObject);
 											
 						bTmp = false;
 					}			
