@@ -63,8 +63,9 @@ public class DeathRayBehaviour : MonoBehaviour {
 	void DisableBeam()
 	{
 		now = false;
-		// Resetting preload here makes each re-enable charge for 0.4 s again before firing.
-		preLoadDeathRay = 0.4f;
+		// The preload counts down through the 1.5 s failure wait, so the flash comes back with the
+		// beam and not during the wait.
+		preLoadDeathRay = 1.5f;
 
 		audio.Stop();
 		particleFlash.Stop();

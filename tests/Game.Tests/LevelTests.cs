@@ -181,9 +181,10 @@ public class LevelTests
 			Assert.NotNull(At(s[0], "cow_2"));
 			Assert.Null(At(s[0], "bomb_0"));
 
-			s = Screens(p, Play + ";wait 1;show;wait 1.6;show;wait 1.5;show", "--scene 2");
+			s = Screens(p, Play + ";wait 1;show;wait 2;show;wait 1.1;show", "--scene 2");
 			Assert.NotNull(At(s[0], "ufo_weapon_01"));
 			Assert.Null(At(s[1], "ufo_weapon_01"));
+			Assert.Null(At(s[1], "flash"));
 			Assert.NotNull(At(s[2], "ufo_weapon_01"));
 
 			s = Screens(p, Play + ";" + Options + ";" + HpButton + ";" + HpButton + ";" + Ok + ";show;wait 10;show", "--scene 3");
