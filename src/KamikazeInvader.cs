@@ -41,9 +41,8 @@ public class KamikazeInvader : MonoBehaviour
 				
 		// calculate flgith time of kamikaze
 		var fYPos = gameObject.transform.position.y * 2 /9.81f;
-		// Squaring and then taking the root yields the absolute value, so a negative height still
-		// gives a positive time.
-		var fYPosSqr = Mathf.Sqrt(fYPos*fYPos);
+		// The fall time is the root of 2h/g.
+		var fYPosSqr = Mathf.Sqrt(fYPos);
 		// Example: at height 4.905 the fall term is 4.905*2/9.81 = 1, so the explosion timer
 		// starts at 1.45 seconds.
 		startExplosionTimer = fYPosSqr + 0.45f;

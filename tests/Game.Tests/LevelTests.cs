@@ -214,6 +214,9 @@ public class LevelTests
 			Assert.True(again[0] == -9f && again[1] < 7f);
 			Assert.Null(At(s[4], "kamikaze_invader(Clone)"));
 			Assert.Contains("life_icon_2 tag Untagged at (-10.0, 8.5, 0.0) scale (1.5", s[4]);
+			// Dodged, it explodes on its fall time, down at the tank's height.
+			s = Screens(p, Play + ";hold A 1.5;wait 7;hold Space 1.5;wait 15.4;hold D 1;wait 0.8;show", "--scene 5");
+			Assert.InRange(At(s[0], "bomb_explosion(Clone)")[1], -7f, -6f);
 		}
 	}
 
