@@ -103,6 +103,7 @@ public class ElectorBombCreation : MonoBehaviour {
 				stopPos = transform.position;
 			}
 				if(gameObject){
+				dropBomb = false;
 				StopProjectile(stopPos);
 				
 				}

@@ -197,6 +197,12 @@ public class LevelTests
 			Assert.NotNull(At(s[0], "tank_ghost_01"));
 			Assert.Equal(-6.3f, At(s[1], "player")[0]);
 			Assert.Null(At(s[2], "tank_ghost_01"));
+			// Level 4 is won by shooting the UFO while its electro bomb falls; level 5's electro bomb still waits for its drop.
+			string sweep = string.Concat(Enumerable.Repeat("hold A 0.5;hold Space 1;hold D 0.5;hold Space 1;hold D 0.5;hold Space 1;hold A 0.5;hold Space 1;", 10));
+			s = Screens(p, Play + ";" + sweep + "wait 6.8;hold D 0.33;hold Space 1;hold A 0.9;wait 2.6;hold Space 0.5;wait 8.1;click 504 670;wait 0.5;" + Skip + ";wait 5.6;show",
+				"--scene 4", "life\t30\n");
+			Assert.StartsWith("scene 5", s[0]);
+			Assert.Equal(new[] { -13.3f, 5.8f }, At(s[0], "electro_bomb"));
 		}
 	}
 
