@@ -97,7 +97,7 @@ public class DeathRayBehaviour : MonoBehaviour {
 		
 		if(weaponObject) {
 			weaponObject.transform.localPosition = new Vector3(0,0,0);
-			weaponObject.transform.localRotation.Set(0,0,0,0);
+			weaponObject.transform.localRotation = Quaternion.identity;
 		}
 
 		preLoadDeathRay -= Time.deltaTime;
