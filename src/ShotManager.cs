@@ -80,10 +80,11 @@ public class ShotManager : MonoBehaviour{
      protected void DestroyAllUnusedShots(){
          Debug.Log("Invader shots get removed!");
          if(shotList.Count > 0 ){
-             // Destroys the objects but leaves their entries in the list.
+             // Destroys the objects and empties the list, so UpdateShots reads none of them.
              for(int i = 0; i < shotList.Count; i++){
                     Destroy(shotList[i]);
              }
+             shotList.Clear();
          }
     }
 }
