@@ -33,10 +33,9 @@ public class ElectorBombBehaviour : MonoBehaviour {
 		
 		boxBounds = GetComponent<BoxCollider>().bounds;
 		
-		// Growth is scaled by fixedDeltaTime even though this runs in Update, so the growth rate
-		// depends on frame rate.
+		// Growth is scaled by the frame time, so the field grows at the same rate at any frame rate.
 		if(transform.localScale.x < maxScale)
-			transform.localScale += new Vector3(growthFactor * Time.fixedDeltaTime, growthFactor * Time.fixedDeltaTime, growthFactor * Time.fixedDeltaTime);
+			transform.localScale += new Vector3(growthFactor * Time.deltaTime, growthFactor * Time.deltaTime, growthFactor * Time.deltaTime);
 		
 		// This starts a new Wait coroutine on every frame at full size. The first one to finish
 		// destroys the field after existanceTime.
