@@ -176,21 +176,21 @@ public class BlockInvaderBehaviour : MonoBehaviour {
 	
 	private void OnGUI() {
 		
-		Vector3 inVaderBarPos = Camera.main.WorldToScreenPoint(this.transform.position);
+		Vector3 invaderBarPos = Camera.main.WorldToScreenPoint(this.transform.position);
 		// Screen y grows upward but GUI y grows downward, hence Screen.height minus y below.
-		Vector2 tmp = GUIUtility.ScreenToGUIPoint(inVaderBarPos);
+		Vector2 guiPos = GUIUtility.ScreenToGUIPoint(invaderBarPos);
 		
 		float offsetFactor = 5f;
 		
 		if(OptionsScript.hpDisplaySwitch > 0 && !StoryStateMachine.displayDialogs) {
 			if(OptionsScript.hpDisplaySwitch == 1) {
 				//bar
-				Rect barPosition = new Rect(tmp.x-lifes*offsetFactor/2, Screen.height - tmp.y - 50, lifes*offsetFactor, 5);
+				Rect barPosition = new Rect(guiPos.x-lifes*offsetFactor/2, Screen.height - guiPos.y - 50, lifes*offsetFactor, 5);
 				GUI.DrawTexture(barPosition, hpBarTexture, ScaleMode.StretchToFill);
 			}
 			if(OptionsScript.hpDisplaySwitch == 2) {
 				//numbers
-				Rect labelPosition = new Rect(tmp.x, Screen.height - tmp.y - 50, 50, 32);
+				Rect labelPosition = new Rect(guiPos.x, Screen.height - guiPos.y - 50, 50, 32);
 				GUI.skin.label.fontSize = 20;
 				GUI.skin.label.fontStyle = FontStyle.Bold;
 				GUI.Label(labelPosition, lifes.ToString());

@@ -67,8 +67,8 @@ public class BossHealth : MonoBehaviour {
             // healthPoints cancels out: the beam loses initialWidth / shotsTillBossDeath per shot.
             // Example: width 8, 20 shots gives 0.4 per shot, empty at shot 20.
             float posOffset = initialHealthBeamScale.x / healthPoints;
-            float shotsUntilDeath = posOffset * (healthPoints / shotsTillBossDeath);
-            float calcPosOffset = shots * shotsUntilDeath;
+            float widthPerShot = posOffset * (healthPoints / shotsTillBossDeath);
+            float calcPosOffset = shots * widthPerShot;
 
             transform.localScale = initialHealthBeamScale - new Vector3(calcPosOffset, 0, 0);
             // Moving by half the lost width keeps one end of the beam fixed while the other

@@ -50,10 +50,10 @@ public class ClusterBombCreation : MonoBehaviour {
 	private bool sfxIsPlaying = false;
 	
 
-	private bool bTmp;
+	private bool falling;
 	
 
-	private float test;
+	private float bombsLeft;
 	
 	
 	private float timer;
@@ -197,7 +197,7 @@ public class ClusterBombCreation : MonoBehaviour {
 			// When projectiles are frozen, the bomb is pinned at the first position seen here and
 			// then destroyed.
 			if(!GameManager.stopUpdatingProjectiles){
-				bTmp = true;
+				falling = true;
 				
 				rigidbody.AddForce(new Vector3(8 * Time.fixedDeltaTime, -9.81f, 0));
 				
@@ -211,7 +211,7 @@ public class ClusterBombCreation : MonoBehaviour {
 				// only themselves, so the parent outlives its children.
 				if(timer <= 0){
 					dropBomb = false;
-					bTmp = false;
+					falling = false;
 					
 					GameObject obj = (GameObject) Instantiate(explosionRadius) ;
 					obj.transform.position = transform.position + Vector3.up * 0.55f;
@@ -220,13 +220,13 @@ public class ClusterBombCreation : MonoBehaviour {
 					Destroy(bombSpot);
 
 					if(throwCows)
-						test = GameObject.FindGameObjectsWithTag("Cow").Length;
+						bombsLeft = GameObject.FindGameObjectsWithTag("Cow").Length;
 					else
-						test = GameObject.FindGameObjectsWithTag("Bomb").Length;
+						bombsLeft = GameObject.FindGameObjectsWithTag("Bomb").Length;
 				
-					if(test > 1)
+					if(bombsLeft > 1)
 						Destroy(gameObject);
-					else if(test == 1)
+					else if(bombsLeft == 1)
 						Destroy(transform.parent.gameObject);
 				}
 			}
@@ -259,7 +259,7 @@ public class ClusterBombCreation : MonoBehaviour {
 		if(col.tag == "Bunker") 
 		{
 			dropBomb = false;
-			bTmp = false;
+			falling = false;
 			
 			GameObject obj = (GameObject) Instantiate(bunkerExplosion) ;
 			obj.transform.position = transform.position + Vector3.up * 0.55f;
@@ -268,13 +268,13 @@ public class ClusterBombCreation : MonoBehaviour {
 			Destroy(bombSpot);
 
 			if(throwCows)
-				test = GameObject.FindGameObjectsWithTag("Cow").Length;
+				bombsLeft = GameObject.FindGameObjectsWithTag("Cow").Length;
 			else
-				test = GameObject.FindGameObjectsWithTag("Bomb").Length ;
+				bombsLeft = GameObject.FindGameObjectsWithTag("Bomb").Length ;
 			
-			if(test > 1)
+			if(bombsLeft > 1)
 				Destroy(gameObject);
-			else if(test == 1)
+			else if(bombsLeft == 1)
 				Destroy(transform.parent.gameObject);
 		}
 	}
@@ -290,7 +290,7 @@ public class ClusterBombCreation : MonoBehaviour {
 			switch (uniqueID) 
 			{
 			case 0:	
-				if(ufo == null && bTmp) {
+				if(ufo == null && falling) {
 					
 					GameObject[] arrayBomb;
 					if(throwCows) 
@@ -316,14 +316,14 @@ public class ClusterBombCreation : MonoBehaviour {
 							Destroy(arrayBomb[0].gameObject);
 							Destroy(arrayBomb[1].gameObject);
 						}												
-						bTmp = false;
+						falling = false;
 					}			
 				}
 				break; 
 				
 			case 1: 
 				
-				if(ufo == null && bTmp) {
+				if(ufo == null && falling) {
 					
 					
 					GameObject[] arrayBomb;
@@ -337,7 +337,7 @@ public class ClusterBombCreation : MonoBehaviour {
 					if(arrayBomb.Length > 1){
 						Debug.Log("Name[1]: " + arrayBomb[1].name);
 						Destroy(arrayBomb[1].gameObject);
-						bTmp = false;
+						falling = false;
 					}			
 				}
 				break; 
@@ -349,7 +349,7 @@ public class ClusterBombCreation : MonoBehaviour {
 			{
 			case 0:	
 				
-				if(!bTmp) {
+				if(!falling) {
 					GameObject[] arrayBomb;
 					if(throwCows)
 						arrayBomb = GameObject.FindGameObjectsWithTag("Cow");
@@ -364,7 +364,7 @@ public class ClusterBombCreation : MonoBehaviour {
 						Destroy(arrayBomb[1].gameObject);
 						Destroy(arrayBomb[arrayBomb.Length - 1].gameObject);
 											
-						bTmp = false;
+						falling = false;
 					}			
 				}
 				
@@ -372,7 +372,7 @@ public class ClusterBombCreation : MonoBehaviour {
 				
 			case 1: 
 				
-				if(!bTmp) {				
+				if(!falling) {				
 					
 					GameObject[] arrayBomb;
 					if(throwCows)
@@ -391,14 +391,14 @@ public class ClusterBombCreation : MonoBehaviour {
 							Destroy(arrayBomb[1].gameObject);
 						}
 						
-						bTmp = false;
+						falling = false;
 					}			
 				}
 				break; 
 				
 			case 2: 
 				
-				if(!bTmp) {
+				if(!falling) {
 					
 					GameObject[] arrayBomb;
 					if(throwCows)
@@ -411,7 +411,7 @@ public class ClusterBombCreation : MonoBehaviour {
 						// Only the last remaining bomb takes the shared parent with it.
 						Destroy(arrayBomb[0].transform.parent.gameObject);
 						
-						bTmp = false;
+						falling = false;
 				}
 				}
 				break; 

@@ -22,7 +22,7 @@ public class DeathRayBehaviour : MonoBehaviour {
 	
 	private float preLoadDeathRay = 0.4f;
 	private float timer = 1.0f;
-	private bool now = false ;
+	private bool firing = false ;
 		
 	void Start()
 	{
@@ -62,7 +62,7 @@ public class DeathRayBehaviour : MonoBehaviour {
 	
 	void DisableBeam()
 	{
-		now = false;
+		firing = false;
 		// The preload counts down through the 1.5 s failure wait, so the flash comes back with the
 		// beam and not during the wait.
 		preLoadDeathRay = 1.5f;
@@ -103,9 +103,9 @@ public class DeathRayBehaviour : MonoBehaviour {
 		preLoadDeathRay -= Time.deltaTime;
 				
 		if(preLoadDeathRay <= 0)    
-			now = true ;
+			firing = true ;
 		
-		if(now) {
+		if(firing) {
 			timer -= Time.deltaTime;
 			
 			parentObject.GetChild(0).gameObject.SetActive(true);

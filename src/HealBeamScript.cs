@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class HealBeamScript : MonoBehaviour {
 
-	private InvaderShotManager invaderPlayerShotManager ;
+	private InvaderShotManager invaderShotManager ;
 	private BlockInvaderBehaviour invaderBehaviour ;
 	private GameManager gameManager;
 	
@@ -58,7 +58,7 @@ public class HealBeamScript : MonoBehaviour {
 	{
 		
 		gameManager = (GameManager) GameObject.FindObjectOfType(typeof(GameManager));
-		invaderPlayerShotManager = (InvaderShotManager) GameObject.FindObjectOfType(typeof(InvaderShotManager));
+		invaderShotManager = (InvaderShotManager) GameObject.FindObjectOfType(typeof(InvaderShotManager));
 		
 		// invaderIDs is sized from the invader count at Start.
 		invaderIDs = new int[GameManager.invaderList.Count];
@@ -99,8 +99,8 @@ public class HealBeamScript : MonoBehaviour {
 					}
 					
 					if(potentialInvadersToHeal.Count > 0) {
-						int difference_potentialInvaders_invaders = Random.Range(0, potentialInvadersToHeal.Count);
-						invader = potentialInvadersToHeal[difference_potentialInvaders_invaders];
+						int randomIndex = Random.Range(0, potentialInvadersToHeal.Count);
+						invader = potentialInvadersToHeal[randomIndex];
 					}
 					else {
 						// With no one left to heal, further heal UFOs are stopped, but the

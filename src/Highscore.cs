@@ -21,7 +21,7 @@ public class Highscore : MonoBehaviour
 	private string pullReqUrl = "http://www.highscores.example/dev/space_invaders/pullRequest.php";
 	private string playerName = "Your Name Here";
 	private string kBoardString = string.Empty;
-	private string name = string.Empty;
+	private string checkedName = string.Empty;
 	private bool test = true;
 	
 	private int[] scoreBuffer;
@@ -98,16 +98,16 @@ public class Highscore : MonoBehaviour
 			if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.E))
 			{
 				stringExtension = (new System.Random()).Next(9999);
-				int aktCurrentLvl = PlayerPrefs.GetInt("level");
+				int currentLvl = PlayerPrefs.GetInt("level");
 
-				if(aktCurrentLvl == 0)
+				if(currentLvl == 0)
                 {
-					aktCurrentLvl = 1;
+					currentLvl = 1;
                 }
 				string generatedString ="";
 				generatedString = "GeneratedEntry_"+stringExtension.ToString();
 
-				StartCoroutine(CreateHighscoreEntry(generatedString, gManager.score.ToString(),aktCurrentLvl.ToString()));
+				StartCoroutine(CreateHighscoreEntry(generatedString, gManager.score.ToString(),currentLvl.ToString()));
         	    Debug.Log("ScoreEntry made..");
 			}
 
@@ -221,10 +221,10 @@ public class Highscore : MonoBehaviour
 	
 	}
 
-    string StringToHex(string hexstring)
+    string StringToHex(string text)
     {
         string output = string.Empty;
-        foreach(char charValue in hexstring)
+        foreach(char charValue in text)
 		{
             output += string.Format("{0:X}", Convert.ToInt32(charValue));
 		}
@@ -401,7 +401,7 @@ public class Highscore : MonoBehaviour
 				if(BadWordFilter.CheckNameBool(playerName).nameOk && playerName != string.Empty)
 				{
 					Debug.Log(BadWordFilter.CheckNameBool(playerName).name+" "+PlayerPrefs.GetInt("score"));
-					name = BadWordFilter.CheckNameBool(playerName).name;
+					checkedName = BadWordFilter.CheckNameBool(playerName).name;
 					validName = true;
 					userHasHitReturn = false;
 					
@@ -416,7 +416,7 @@ public class Highscore : MonoBehaviour
 			{
 				if(validName)
 				{
-				StartCoroutine(CreateHighscoreEntry(name, PlayerPrefs.GetInt("score").ToString(),PlayerPrefs.GetInt("level").ToString()));
+				StartCoroutine(CreateHighscoreEntry(checkedName, PlayerPrefs.GetInt("score").ToString(),PlayerPrefs.GetInt("level").ToString()));
 				nameEntryOpen = false;
 				scoreSubmitted = true;
 				}

@@ -27,7 +27,7 @@ public class InvaderBehaviour : MonoBehaviour {
 	GameObject shieldChild;
 	
 	Vector3 YMovementVector = new Vector3(0,0,0);
-	Vector3 helpVector = new Vector3(0,0,0);
+	Vector3 descentStart = new Vector3(0,0,0);
 
 	public int lifes;
 	public GameObject explosion;
@@ -133,7 +133,7 @@ public class InvaderBehaviour : MonoBehaviour {
 			if(!isDescending)
 			{
 				// Each invader keeps its own start of the next descent; only the one at the wall turns the row.
-				helpVector = (circular || wave) ? origin : transform.position;
+				descentStart = (circular || wave) ? origin : transform.position;
 				if(isRight)
 				{
 					MoveRight();
@@ -179,7 +179,7 @@ public class InvaderBehaviour : MonoBehaviour {
 			{
 				if(circular || wave)
 				{
-					if(origin.y - (helpVector.y-linespacing) < 0.0001f)
+					if(origin.y - (descentStart.y-linespacing) < 0.0001f)
 					{
 						isDescending=false;
 					}
@@ -190,7 +190,7 @@ public class InvaderBehaviour : MonoBehaviour {
 				}
 				else
 				{
-					if(transform.position.y-(helpVector.y-linespacing) < 0.0001f)
+					if(transform.position.y-(descentStart.y-linespacing) < 0.0001f)
 					{
 						isDescending=false;
 					}

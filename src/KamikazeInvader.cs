@@ -39,13 +39,13 @@ public class KamikazeInvader : MonoBehaviour
 		shotManager = FindObjectOfType<PlayerShotManager>();		
 		kamikazeInvIsAlive = true;
 				
-		// calculate flgith time of kamikaze
-		var fYPos = gameObject.transform.position.y * 2 /9.81f;
+		// calculate flight time of kamikaze
+		var fallTimeSquared = gameObject.transform.position.y * 2 /9.81f;
 		// The fall time is the root of 2h/g.
-		var fYPosSqr = Mathf.Sqrt(fYPos);
+		var fallTime = Mathf.Sqrt(fallTimeSquared);
 		// Example: at height 4.905 the fall term is 4.905*2/9.81 = 1, so the explosion timer
 		// starts at 1.45 seconds.
-		startExplosionTimer = fYPosSqr + 0.45f;
+		startExplosionTimer = fallTime + 0.45f;
 		explosionTimer = startExplosionTimer;				
 	}
 	

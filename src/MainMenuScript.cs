@@ -179,7 +179,7 @@ public class MainMenuScript : MonoBehaviour
 		tutorialImageRect = new Rect(UIManager.scaledScreenWidth * 0, UIManager.scaledScreenHeight * 0, 1024, 768);
 	}
 
-	private void DrawStartButton()
+	private void LoadFirstLevel()
 	{
 		// Loading the next build index assumes the first level follows the menu scene.
 		Application.LoadLevel(Application.loadedLevel + 1); //Level_1	
@@ -279,7 +279,7 @@ public class MainMenuScript : MonoBehaviour
 
 			// Entering gameStart loads the next level on the next GUI call.
 			case MenuState.gameStart:
-				DrawStartButton();
+				LoadFirstLevel();
 				break;
 		}
 		GUI.matrix = Matrix4x4.identity;

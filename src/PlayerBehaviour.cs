@@ -8,8 +8,8 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerBehaviour : MonoBehaviour {
     
-    PlayerShotManager sm;
-    InvaderShotManager invaderPlayerShotManager;
+    PlayerShotManager shotManager;
+    InvaderShotManager invaderShotManager;
     GameManager gameManager;
     float nextFire;
     Vector3 moveVector;
@@ -55,8 +55,8 @@ public class PlayerBehaviour : MonoBehaviour {
         }
         shotsFired = 0;
         allowFiring = true;
-        invaderPlayerShotManager = (InvaderShotManager)FindObjectOfType(typeof(InvaderShotManager));
-        sm = (PlayerShotManager)FindObjectOfType(typeof(PlayerShotManager));
+        invaderShotManager = (InvaderShotManager)FindObjectOfType(typeof(InvaderShotManager));
+        shotManager = (PlayerShotManager)FindObjectOfType(typeof(PlayerShotManager));
         gameManager = (GameManager)FindObjectOfType(typeof(GameManager));
 
         // Rects are in GUI space (origin top left), so touch positions are flipped with
@@ -135,7 +135,7 @@ public class PlayerBehaviour : MonoBehaviour {
             // The cooldown length comes from the game manager, so the shot rate can change while
             // playing.
             nextFire = Time.time + gameManager.GetShotTimer();
-            sm.ShotCreation(transform.position);
+            shotManager.ShotCreation(transform.position);
 			animation.Play("TankAttack_01");
 			shotCounter++;
 			audio.PlayOneShot(sound_Shoot);
@@ -218,23 +218,23 @@ public class PlayerBehaviour : MonoBehaviour {
 			}
                 //Otherwise button controls
                 if (!OptionsScript.tiltOption && StoryStateMachine.displayDialogs == false) {
-                    foreach (Touch touches in Input.touches) {
-                        if (touches.phase != TouchPhase.Canceled && touches.phase != TouchPhase.Ended) {
+                    foreach (Touch touch in Input.touches) {
+                        if (touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended) {
 
-                            if (fireButtonLeft.Contains(new Vector2(touches.position.x, Screen.height - touches.position.y)) ||
-                                fireButtonRight.Contains(new Vector2(touches.position.x, Screen.height - touches.position.y)) ||
-                                fireButtonBottom.Contains(new Vector2(touches.position.x, Screen.height - touches.position.y))) {
+                            if (fireButtonLeft.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y)) ||
+                                fireButtonRight.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y)) ||
+                                fireButtonBottom.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y))) {
 
                                 Fire();
                             }
 
                             if (moveVector != Vector3.zero) {
-                                if (leftButton.Contains(new Vector2(touches.position.x, Screen.height - touches.position.y))) {
+                                if (leftButton.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y))) {
 
                                     MoveLeft();
                                 }
 
-                                if (rightButton.Contains(new Vector2(touches.position.x, Screen.height - touches.position.y))) {
+                                if (rightButton.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y))) {
 
                                     MoveRight();
                                 }
@@ -310,7 +310,7 @@ public class PlayerBehaviour : MonoBehaviour {
             tmpObj.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - 0.5f);
             // Marks this shot so the invader shot manager drops it from its list on the next
             // update.
-            invaderPlayerShotManager.ShotSetter(shot.gameObject);
+            invaderShotManager.ShotSetter(shot.gameObject);
             gameManager.lifes -= 1;
             Debug.Log("lifes: " + gameManager.lifes);
             PlayLifeIconExplode();

@@ -64,7 +64,7 @@ public class RootBossBehaviour : MonoBehaviour
     bool blend = false;
     bool startCascadeFiring = false;
     bool stopNormalShooting = false;
-    bool tmp = false;
+    bool idlePlaying = false;
     bool saveCurrentPos = true;
     bool normalShooting = true;
     public static bool blendToOtherAnimation = false;
@@ -130,9 +130,9 @@ public class RootBossBehaviour : MonoBehaviour
             return;
         }
 
-        if (!blend && !tmp)
+        if (!blend && !idlePlaying)
         {
-            tmp = true;
+            idlePlaying = true;
             animation.Play("boss_01_idle_allopened");
         }
 
@@ -165,7 +165,7 @@ public class RootBossBehaviour : MonoBehaviour
         {
             // FireCountdown
             blend = false;
-            tmp = false;
+            idlePlaying = false;
             bossIsCascadeFiring = false;
             startCascadeFiring = false; // mouth closed again
             // fireRate holds the absolute time of the next shot, not an interval.

@@ -225,13 +225,13 @@ public class StoryStateMachine : MonoBehaviour
 			
 			for(int i = 0; i < array.Length; i++)
 			{
-				string test = "Level" + Application.loadedLevel + "._" + newIndex +"_"  + array[i].ToString();
-				if(LocaManager.Exists(test))
+				string locaID = "Level" + Application.loadedLevel + "._" + newIndex +"_"  + array[i].ToString();
+				if(LocaManager.Exists(locaID))
 				{
 					// Stops the running typewriter before starting a new one so two coroutines
 					// never append to storyText at once.
 					StopCoroutine("TypeText");
-					currentLocaID = test;
+					currentLocaID = locaID;
 					charaterType = array[i];
 					index = newIndex;
 					found = true;
@@ -249,12 +249,12 @@ public class StoryStateMachine : MonoBehaviour
 			
 			for(int i = 0; i < array.Length; i++)
 			{
-				string test = "A_Level" + Application.loadedLevel + "._" + newIndex +"_"  + array[i].ToString();
+				string locaID = "A_Level" + Application.loadedLevel + "._" + newIndex +"_"  + array[i].ToString();
 				
-				if(LocaManager.Exists(test))
+				if(LocaManager.Exists(locaID))
 				{
 					StopCoroutine("TypeText");
-					currentLocaID = test;
+					currentLocaID = locaID;
 					charaterType = array[i];
 					index = newIndex;
 					found = true;

@@ -22,7 +22,7 @@ public class UfoBehaviour : MonoBehaviour
 	GameObject weapon;
 
 	float startTime;
-	int randomizer;
+	int randomIndex;
 	public GameObject explosion;
 	List<GameObject> activatedUfoWeapons = new List<GameObject>();
 
@@ -35,9 +35,9 @@ public class UfoBehaviour : MonoBehaviour
 		if (CheckForActivatedWeapons().Count > 0 )
 		{
 			// Random.Range with ints excludes the upper bound, so the index stays inside the list.
-			randomizer = Random.Range (0, activatedUfoWeapons.Count);
-			Debug.Log(CheckForActivatedWeapons()[randomizer].name);
-			weapon = (GameObject)Instantiate(CheckForActivatedWeapons()[randomizer]);
+			randomIndex = Random.Range (0, activatedUfoWeapons.Count);
+			Debug.Log(CheckForActivatedWeapons()[randomIndex].name);
+			weapon = (GameObject)Instantiate(CheckForActivatedWeapons()[randomIndex]);
 			// Parenting makes the weapon follow the UFO and be destroyed with it.
 			weapon.transform.parent = transform;
 		}
