@@ -43,7 +43,7 @@ public class BossBehaviour : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		activationTimeHelper = activationTime - 0;
+		activationTimeHelper = activationTime;
 		// Static, so a volley cut off by leaving the level must not block the boss of the next load.
 		weaponIsDone = true;
 		gameManager = (GameManager)FindObjectOfType(typeof(GameManager));

@@ -35,8 +35,7 @@ public class CascadeTrigger : MonoBehaviour
         if (changeTriggerPos)
         {
             changeTriggerPos = false;
-            float offset = 0;
-            offset = SetNewTriggerPosition(true, 1f);
+            float offset = SetNewTriggerPosition(true, 1f);
             this.transform.position = new Vector3(this.transform.position.x - offset, initPosition.y, initPosition.z);
         }
     }
@@ -64,8 +63,7 @@ public class CascadeTrigger : MonoBehaviour
                         changeTriggerPos = false;
                         startCascadeShootingMode = false;
                         endCascadeFiring = false;
-                        float offset = 0;
-                        offset = SetNewTriggerPosition(false, 1f);
+                        float offset = SetNewTriggerPosition(false, 1f);
                         this.transform.position = new Vector3(this.transform.position.x - offset, initPosition.y, initPosition.z);
                     }
                 }

@@ -328,10 +328,8 @@ public class GameManager : MonoBehaviour
 		
 		invaderList.Clear(); // Clear the array
 		
-		GameObject[] invaders;
-		
 		// Grab all invaders
-		invaders = GameObject.FindGameObjectsWithTag("Alien");
+		GameObject[] invaders = GameObject.FindGameObjectsWithTag("Alien");
 		
 		if(invaders.Length > 0) { // If there are any invaders remaining, add them to the invader array
 			
@@ -649,7 +647,7 @@ public class GameManager : MonoBehaviour
 		if(!addedPercentageBonus){
 			addedPercentageBonus = true;
 			Debug.Log("hitPercentageBonus: " + hitPercentageBonus);
-			Debug.Log("(int)hitPercentageBonus: " + (int) hitPercentageBonus);
+			Debug.Log("(int)hitPercentageBonus: " + hitPercentageBonus);
 			score += hitPercentageBonus;
 		}
 
@@ -827,7 +825,7 @@ public class GameManager : MonoBehaviour
 				// Hit rate as a percentage: total invader and shield lives divided by those lives
 				// plus missed shots. Example: 200 lives and 50 missed shots gives m = 1.25 and 100
 				// / 1.25 = 80%. If totalInvaderLifes is 0 this divides by zero.
-				float m = (float) (totalInvaderLifes + missedFire) / totalInvaderLifes;
+				float m = (totalInvaderLifes + missedFire) / totalInvaderLifes;
 				float realPercentage = 100 / m; // get percent out of m
 
 				// Clamped to 1..100, so even a level with no hits shows at least 1% and a bonus of
@@ -1089,10 +1087,8 @@ public class GameManager : MonoBehaviour
 	public void GetInvaderTotalLifes(int ignoreLevel){
 		if(Application.loadedLevel != ignoreLevel){
 			
-			GameObject[] arrAliens;
-			GameObject[] arrShields;
-			arrAliens = GameObject.FindGameObjectsWithTag("Alien");
-			arrShields = GameObject.FindGameObjectsWithTag("Shield");
+			GameObject[] arrAliens = GameObject.FindGameObjectsWithTag("Alien");
+			GameObject[] arrShields = GameObject.FindGameObjectsWithTag("Shield");
 			
 			if(arrAliens.Length > 0) { // If there are any invaders remaining, add them to the invader array
 				

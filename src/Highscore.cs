@@ -104,8 +104,7 @@ public class Highscore : MonoBehaviour
                 {
 					currentLvl = 1;
                 }
-				string generatedString ="";
-				generatedString = "GeneratedEntry_"+stringExtension.ToString();
+				string generatedString = "GeneratedEntry_"+stringExtension.ToString();
 
 				StartCoroutine(CreateHighscoreEntry(generatedString, gManager.score.ToString(),currentLvl.ToString()));
         	    Debug.Log("ScoreEntry made..");

@@ -109,7 +109,7 @@ public class OptionsScript : MonoBehaviour
 			worldSkin.customStyles [20].normal.background	= optionsButtonTexture;
 		}
 		//get the audiosource
-		aSources = (AudioSource[])this.gameObject.GetComponents<AudioSource> ();
+		aSources = this.gameObject.GetComponents<AudioSource> ();
 	}
 
 	//invoked at load

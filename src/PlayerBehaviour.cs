@@ -375,7 +375,7 @@ public class PlayerBehaviour : MonoBehaviour {
         Debug.Log("waiting...");
         yield return new WaitForSeconds(0.65f);
         gameManager.SetLifeIcons();
-        GameObject tmpExplosion = (GameObject)Instantiate(lifeIconExplosion, position, Quaternion.identity);
+        Instantiate(lifeIconExplosion, position, Quaternion.identity);
         Debug.Log("waited for 1.5sec...");
     }
     

@@ -86,9 +86,6 @@ public class RootBossBehaviour : MonoBehaviour
         // disabled so only the boss fires.
         GameManager.invaderList.Add(boss);
 
-        Settings bSettings = new Settings();
-
-
         initialFireRate = fireRate;
         // Copied into statics so TravelTrigger and ShotBehaviour read them without a reference to
         // the boss.
@@ -411,7 +408,7 @@ public class RootBossBehaviour : MonoBehaviour
 
     void PlayHitParticle(Vector3 pos, GameObject instance)
     {
-        GameObject particleInstance = (GameObject)Instantiate(instance, pos, Quaternion.identity);
+        Instantiate(instance, pos, Quaternion.identity);
     }
 
     void CascadeShooting()

@@ -93,8 +93,7 @@ public class UfoBehaviour : MonoBehaviour
 		if (shot.tag == "Player")
 		{
 			PlayerBehaviour.shotsFired--;
-			GameObject clone;
-			clone = (GameObject)Instantiate(explosion);
+			GameObject clone = (GameObject)Instantiate(explosion);
 			clone.transform.position = this.transform.position;
 			shotManager.ShotSetter(shot.gameObject);
 			gameManager.SetUfoScore(100);
