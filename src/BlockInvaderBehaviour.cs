@@ -354,6 +354,6 @@ public class BlockInvaderBehaviour : MonoBehaviour {
 	private void HealParticle() {
 		particle = (GameObject)GameObject.Instantiate(healParticle);
 		particle.transform.parent = invaderToHeal.transform;
-		particle.transform.localPosition = new Vector3(0,0,0);
+		particle.transform.localPosition = Vector3.zero;
 	}
 }

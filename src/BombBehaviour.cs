@@ -26,7 +26,7 @@ public class BombBehaviour : MonoBehaviour {
 		// Reaching the target exactly works because MoveTowards lands on it; the flag keeps one
 		// explosion per bomb.
 		if(transform.position == targetPos && !explosionCreated) {
-			TempBombObject = (GameObject)Instantiate(particleExplosion, transform.position, Quaternion.Euler(0,0,0));
+			TempBombObject = (GameObject)Instantiate(particleExplosion, transform.position, Quaternion.identity);
 			TempBombObject.AddComponent<BoxCollider>();
 			TempBombObject.AddComponent<Rigidbody>();
 			// The explosion gets a trigger box of 4 by 2 by 2 and a Rigidbody so trigger events

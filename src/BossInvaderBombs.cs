@@ -20,7 +20,7 @@ public class BossInvaderBombs : MonoBehaviour {
 	
 	IEnumerator BombDropOut() {
 		for(int i = 0; i < numberOfBombs; i++) {
-			Instantiate(bombPrefab, transform.position, Quaternion.Euler(new Vector3(0,0,0)));
+			Instantiate(bombPrefab, transform.position, Quaternion.identity);
 			yield return new WaitForSeconds(timeBetweenBombs);
 		}
 		

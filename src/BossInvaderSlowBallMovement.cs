@@ -24,7 +24,7 @@ public class BossInvaderSlowBallMovement : MonoBehaviour {
 		
 		// One bubble spawns at the exact target, then the ball removes itself.
 		if(transform.position == targetPos && hasToCreateBubble) {
-			Instantiate(slowBubblePrefab, targetPos, Quaternion.Euler(0f,0f,0f));
+			Instantiate(slowBubblePrefab, targetPos, Quaternion.identity);
 			Destroy(this.gameObject);
 		}
 	}

@@ -18,7 +18,7 @@ public class CameraScript : MonoBehaviour
 
         if (storyMachine == null)
         {
-            Camera.main.transform.position = new Vector3(0f, 0f, 0f);
+            Camera.main.transform.position = Vector3.zero;
         }
         else
         {

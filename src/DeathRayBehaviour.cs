@@ -96,7 +96,7 @@ public class DeathRayBehaviour : MonoBehaviour {
 		if(GameManager.gamePaused) { GameManager.PauseGame(true); return; }
 		
 		if(weaponObject) {
-			weaponObject.transform.localPosition = new Vector3(0,0,0);
+			weaponObject.transform.localPosition = Vector3.zero;
 			weaponObject.transform.localRotation = Quaternion.identity;
 		}
 

@@ -202,7 +202,7 @@ public class HealBeamScript : MonoBehaviour {
 	{
 		particle = (GameObject) Instantiate(healthParticle);
 		particle.transform.parent = invader.transform;
-		particle.transform.localPosition = new Vector3(0,0,0);
+		particle.transform.localPosition = Vector3.zero;
 	}
 	
 	void DestroyParticle()

@@ -67,7 +67,7 @@ public class Highscore : MonoBehaviour
 	private int topHundred;
 	private bool nameEntryOpen;
 	private bool showTextfield;
-	private Vector2 scrollPosition = new Vector2(0,0);
+	private Vector2 scrollPosition = Vector2.zero;
 	
 	private AudioSource mainSource;
 

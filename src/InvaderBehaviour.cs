@@ -26,8 +26,8 @@ public class InvaderBehaviour : MonoBehaviour {
 	GameObject shotReturn;
 	GameObject shieldChild;
 	
-	Vector3 YMovementVector = new Vector3(0,0,0);
-	Vector3 descentStart = new Vector3(0,0,0);
+	Vector3 YMovementVector = Vector3.zero;
+	Vector3 descentStart = Vector3.zero;
 
 	public int lifes;
 	public GameObject explosion;

@@ -156,9 +156,9 @@ public class PlayerBehaviour : MonoBehaviour {
                 // Checks only the first slot, so the icons are fetched once and their scale reset
                 // to 1 after the explosion grows them.
                 if (gameManager.lifeIconsInstance != null && lifeIcon[0] == null) {
-                    for (int i = 0; i < 3; i++) {
+                    for (int i = 0; i < lifeIcon.Length; i++) {
                         lifeIcon[i] = gameManager.lifeIconsInstance.transform.GetChild(i);
-                        lifeIcon[i].localScale = new Vector3(1, 1, 1);
+                        lifeIcon[i].localScale = Vector3.one;
                     }
                 }
             }
