@@ -61,7 +61,7 @@ public class BossInvaderDeathRay : MonoBehaviour {
 	// Update is called once per frame
 	private void Update () {
 		// Keeps the smoke at the bottom boundary directly under the beam.
-		smoke.transform.position = new Vector3(transform.transform.position.x, Boundaries.bottom, transform.position.z);
+		smoke.transform.position = new Vector3(transform.position.x, Boundaries.bottom, transform.position.z);
 	}
 	
 	

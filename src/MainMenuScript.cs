@@ -175,7 +175,7 @@ public class MainMenuScript : MonoBehaviour
 		gameStartRect = new Rect(continueRect.x, continueRect.yMax + backgroundRect.height * 0.1f, continueRect.width, continueRect.height);		
 		// The back button is three quarters of the bar height and sits a quarter of that height
 		// below the bar's top.
-		backButtonRect = new Rect(bottomBarRect.x + bottomBarRect.width/2 - + bottomBarRect.height * 0.5f, bottomBarRect.y + bottomBarRect.height * 0.25f, bottomBarRect.height * 0.75f, bottomBarRect.height * 0.75f);
+		backButtonRect = new Rect(bottomBarRect.x + bottomBarRect.width/2 - bottomBarRect.height * 0.5f, bottomBarRect.y + bottomBarRect.height * 0.25f, bottomBarRect.height * 0.75f, bottomBarRect.height * 0.75f);
 		tutorialImageRect = new Rect(UIManager.scaledScreenWidth * 0, UIManager.scaledScreenHeight * 0, 1024, 768);
 	}
 

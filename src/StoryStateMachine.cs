@@ -145,7 +145,7 @@ public class StoryStateMachine : MonoBehaviour
 		
 		if (!audio.isPlaying)
 		{
-			audio.clip = typeWriterButtonSound;;
+			audio.clip = typeWriterButtonSound;
 			audio.volume = AudioListener.volume;
 		}
 		
