@@ -113,10 +113,10 @@ public class ClusterBombCreation : MonoBehaviour {
 		// For example a parent at y = 6.25 gives about 1.274 + 0.2575 = 1.53 seconds before the
 		// explosion.
 		float h = (gameObject.transform.parent.position.y * 2) / 9.81f;
-		float squre = h*h;
-		float square_i = Mathf.Sqrt(squre);
+		float hSquared = h*h;
+		float absoluteH = Mathf.Sqrt(hSquared);
 		
-		timer = square_i + 0.2575f;
+		timer = absoluteH + 0.2575f;
 		
 		// Child 0 is scaled as the explosion radius, so the prefab must keep that object first.
 		explosionRadiusObject = gameObject.transform.GetChild(0).gameObject;

@@ -40,10 +40,10 @@ public class ElectorBombCreation : MonoBehaviour {
 		// As in the cluster bomb, timer is |2y/9.81| + 0.3. For example y = 5.75 gives about 1.17
 		// + 0.3 = 1.47 seconds.
 		float h = (gameObject.transform.parent.position.y * 2) / 9.81f;
-		float squre = h*h;
-		float square_i = Mathf.Sqrt(squre);
+		float hSquared = h*h;
+		float absoluteH = Mathf.Sqrt(hSquared);
 		
-		timer = square_i + 0.3f;
+		timer = absoluteH + 0.3f;
 		
 		rigidbody.isKinematic = false;
 		
